@@ -1,0 +1,316 @@
+using System;
+using System.Linq;
+using Android.OS;
+using Android.Views;
+using System.Collections.Generic;
+using AndroidX.Fragment.App;
+using Warehouse.Library;
+using Warehouse.Library.Adapters;
+using Warehouse.Library.Data.Tables;
+using AndroidDataAdapter = AndroidX.RecyclerView.Widget.RecyclerView.Adapter;
+using AndroidIntent = Android.Content.Intent;
+using AndroidX.RecyclerView.Widget;
+using System.Data.SqlClient;
+using System.Data;
+using Android.Widget;
+using Android.Content;
+using AlertDialog = Android.App.AlertDialog;
+using Activity = Android.App.Activity;
+using Result = Android.App.Result;
+using Toast = Android.Widget.Toast;
+using AndroidX.SwipeRefreshLayout.Widget;
+using Android.Graphics.Drawables;
+using Warehouse.Library.Adapters.Utils;
+using Java.Interop;
+using Xamarin.Essentials;
+using AndroidViewAnimations;
+
+
+
+namespace Warehouse.Fragments
+{
+	public class Shipment : Fragment
+	{
+
+
+		private DateTime _currentdate = DateTime.Today;
+		private Guid _CurrentID = Guid.Empty;
+
+		private SwipeRefreshLayout refresher;
+		private RecyclerView rv;
+		private RecyclerView.LayoutManager lm;
+		private ShipmentAdapter da;
+
+		private TextView Day;
+		private TextView Truck;
+		private TextView TotalItems;
+		private TextView ScannedItems;
+
+		private string _CurrentTruck;
+
+		int RC_CHANGE_CARPET = 0;
+
+		public class Shipments
+		{
+			public Guid OID { get; set; }
+			public DateTime Day { get; set; }
+			public Guid Route { get; set; }
+		}
+
+		public override void OnCreate(Bundle savedInstanceState)
+		{
+			base.OnCreate(savedInstanceState);
+			HasOptionsMenu = true;
+			((Root)Activity).mToolbar.Visibility = ViewStates.Visible;
+		}
+
+		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+		{
+			View view = null;
+			view = inflater.Inflate(Resource.Layout.shipment_display, container, false);
+
+			rv = view.FindViewById<RecyclerView>(Resource.Id.rvRouteCarpets);
+
+			rv.AddItemDecoration(new Warehouse.Library.Adapters.Utils.DividerItemDecoration(Resources.GetDrawable(Resource.Drawable.list_divider)));
+			da = new ShipmentAdapter(Activity, new List<ScannedCarpets>());
+
+			rv.SetAdapter(da);
+
+
+			lm = new LinearLayoutManager(Activity);
+			rv.SetLayoutManager(lm);
+
+			refresher = view.FindViewById<SwipeRefreshLayout>(Resource.Id.shipment_refresher);
+			refresher.Refreshing = false;
+
+			refresher.Refresh += HandleRefresh;
+
+			Day = view.FindViewById<TextView>(Resource.Id.shipment_day);
+			Truck = view.FindViewById<TextView>(Resource.Id.shipment_truck);
+			TotalItems = view.FindViewById<TextView>(Resource.Id.shipment_countitems);
+			ScannedItems = view.FindViewById<TextView>(Resource.Id.shipment_countscanned);
+
+			Day.Click += Day_Click;
+
+			return view;
+		}
+
+		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
+		{
+			var i = menu.Add(0, 9001, 0, Resource.String.NewLoad);
+			i.SetIcon(Resource.Drawable.ic_baseline_change_circle_24);
+			i.SetShowAsAction(ShowAsAction.Always);
+		}
+
+		public override bool OnOptionsItemSelected(IMenuItem item)
+		{
+			if (item.ItemId == 9001)
+			{
+				var ShipIntent = new AndroidIntent(this.Activity, typeof(Warehouse.Activities.Shipments));
+				StartActivityForResult(ShipIntent, 0);
+				return true;
+			}
+			return true;
+		}
+
+		public override void OnResume()
+		{
+			base.OnResume();
+			var e = this.CurrentDate.Equals(null);
+		}
+
+		private void Day_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				var ShipIntent = new AndroidIntent(this.Activity, typeof(Warehouse.Activities.Shipments));
+				StartActivityForResult(ShipIntent, 0);
+			}
+			catch (Exception ex)
+			{
+				Toast.MakeText(this.Activity, ex.Message, ToastLength.Short).Show();
+			}
+		}
+
+		public override void OnActivityResult(int requestCode, int resultCode, AndroidIntent data)
+		{
+			// RC_CHANGE_CARPET is 0, the same request code used by both StartActivityForResult
+			// calls.
+			if (requestCode == RC_CHANGE_CARPET)
+			{
+				switch ((Result)resultCode)
+				{
+					case Result.Ok:
+						// Only the Ok result reads extras; on any other result the previous
+						// shipment and list stay as they were.
+						var sCO = data.GetStringExtra("OID");
+						var sDAY = data.GetStringExtra("Day");
+						var sTRUCK = data.GetStringExtra("Truck");
+
+						// A failed parse leaves the default value (DateTime.MinValue or
+						// Guid.Empty) in the field, and the query below then runs with it.
+						DateTime.TryParse(sDAY, out _currentdate);
+						Guid.TryParse(sCO, out _CurrentID);
+						this._CurrentTruck = sTRUCK;
+
+						var d2 = GetRouteCarpets();
+						// Only rows whose CheckOut date is on or before Placed stay in the list;
+						// the scan handler removes items from it one by one.
+						da.SetData(d2.Where(x => x.CheckOut.Date <= x.Placed).ToList());
+						Day.Text = this.CurrentDate.ToString("dddd dd/MM");
+						Truck.Text = _CurrentTruck;
+						TotalItems.Text = d2.Count().ToString();
+						// The ">=" test counts rows where CheckOut.Date equals Placed both here
+						// and in the visible list above, so an item on that day is listed and also
+						// counted as scanned.
+						ScannedItems.Text = d2.Count(x => x.CheckOut.Date >= x.Placed).ToString();
+
+						break;
+				}
+			}
+
+		}
+
+		private Guid CurrentID
+		{
+			get { return _CurrentID; }
+			set { _CurrentID = value; }
+		}
+		private DateTime CurrentDate
+		{
+			get { return _currentdate; }
+			set { _currentdate = value; }
+		}
+
+		private List<Shipments> GetNextRoutes()
+		{
+			var a = new List<Shipments>();
+			try
+			{
+				using (SqlConnection con = new SqlConnection(Helper.dbHelper.ConnectionString))
+				{
+					con.Open();
+					SqlDataReader rdr = null;
+
+					// Only shipments whose Day falls in the current calendar year are read, newest
+					// first.
+					string queryString = "select distinct * From Shipments where datepart(yyyy,day)=datepart(yyyy,GETDATE()) Order by Day desc ";
+					SqlCommand cmd = new SqlCommand(queryString, con);
+					rdr = cmd.ExecuteReader();
+					while (rdr.Read())
+					{
+
+						a.Add(new Shipments() { OID = (Guid)rdr["OID"], Day = (DateTime)rdr["Day"], Route = (Guid)rdr["Route"] });
+					}
+					rdr.Close();
+				}
+				return a;
+			}
+			catch (Exception ex)
+			{
+				// On failure the dialog shows and any rows read before the error are still
+				// returned.
+				new AlertDialog.Builder(Platform.CurrentActivity)
+				.SetIconAttribute(Android.Resource.Attribute.AlertDialogIcon)
+				.SetTitle("Αναζήτηση φορτώσεων")
+				.SetMessage(ex.Message)
+				.SetPositiveButton(Resource.String.Cancel, (s, ev) => { })
+				.Show();
+				return a;
+			}
+		}
+
+		private void HandleRefresh(object sender, EventArgs e)
+		{
+			da.ClearData();
+			da.NotifyDataSetChanged();
+			// The refresh keeps every row, without the CheckOut/Placed filter, and leaves the two
+			// count labels unchanged.
+			da.SetData(GetRouteCarpets());
+			refresher.Refreshing = false;
+		}
+
+		private List<ScannedCarpets> GetRouteCarpets()
+		{
+			var a = new List<ScannedCarpets>();
+			try
+			{
+				SqlDataReader rdr = null;
+
+				using (SqlConnection con = new SqlConnection(Helper.dbHelper.ConnectionString))
+				{
+					con.Open();
+					// OID and DAY are passed as parameters, so their values never become part of
+					// the SQL text.
+					SqlCommand cmd = new SqlCommand("select * FROM [dbo].[ShipmentItems] (@OID,@DAY) ", con);
+					cmd.Parameters.Add(new SqlParameter("OID", this.CurrentID));
+					cmd.Parameters.Add(new SqlParameter("DAY", this.CurrentDate));
+					rdr = cmd.ExecuteReader();
+					while (rdr.Read())
+					{
+						// A row whose cast fails, for example a DBNull in any column, is reported
+						// and skipped while the remaining rows still load.
+						try
+						{
+							var sc = new ScannedCarpets()
+							{
+								OID = (Int64)rdr["OID"],
+								Width = (decimal)rdr["Width"],
+								Length = (decimal)rdr["Length"],
+								DocuIn = (int)rdr["DocuIn"],
+								CheckIn = (DateTime)rdr["CheckIn"],
+								CheckOut = (DateTime)rdr["CheckOut"],
+								Shelf = (Guid)rdr["Shelf"],
+								Category = (Guid)rdr["Categorie"],
+								Packed = (DateTime)rdr["Packed"],
+								Placed = (DateTime)rdr["Placed"]
+							};
+
+							a.Add(sc);
+						}
+						catch (Exception ex)
+						{
+							Helper.ErrorMessage("Μετατροπή ερωτήματος", ex.Message, false);
+						}
+					}
+				}
+				return a;
+			}
+			catch (SqlException ex)
+			{
+				Helper.ErrorMessage("Αναζήτηση ειδών προς φόρτωση", ex.Message, false);
+				return a;
+			}
+
+		}
+
+		public void QueryScanResult(Warehouse.Library.Result result)
+		{
+			Int64 i64Code = 0;
+
+
+			// A 12-digit scan is used whole, and for 13 digits only the first 12 are kept. Any
+			// other length becomes the current year followed by the text left-padded to 8 digits,
+			// so "1234" gives 202x00001234 for year 202x.
+			switch (result.Text.Length)
+			{
+				case 12:
+					// Convert.ToInt64 throws FormatException on non-digit text and
+					// OverflowException past Int64 range; nothing here catches either.
+					i64Code = Convert.ToInt64(result.Text);
+					break;
+				case 13:
+					i64Code = Convert.ToInt64(result.Text.Substring(0, 12));
+					break;
+				default:
+					i64Code = Convert.ToInt64($"{DateTime.Today.Year.ToString()}{result.Text.PadLeft(8, '0')}");
+					break;
+			}
+
+			da.RemoveItem(i64Code);
+		}
+
+	}
+
+
+}
