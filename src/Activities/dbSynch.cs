@@ -66,7 +66,7 @@ namespace Warehouse.Activities
             }
             else
             {
-                var opsFragment = new Fragments.dbSynchOptions();
+                var opsFragment = new Fragments.Tables();
 
                 SupportFragmentManager.BeginTransaction().SetCustomAnimations(
                         Resource.Animation.slideup, Resource.Animation.antislideup,

@@ -22,6 +22,8 @@ using Result = Warehouse.Library.Result;
 
 namespace Warehouse.Fragments
 {
+    using Settings = Warehouse.Library.Settings;
+
     public class NewInventory : FullScanTemplate
     {
         private FloatingActionButton button ;

@@ -13,7 +13,6 @@ using System.Linq;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Warehouse.Library.Views;
 using static Warehouse.Fragments.Notes;
-using Java.Security;
 using Android.App;
 using static AndroidX.Preference.PreferenceDialogFragmentCompat;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
@@ -29,7 +28,6 @@ using Android.Net;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using System.Xml.Serialization;
-using Org.Apache.Http.Authentication;
 using System.Diagnostics;
 using Warehouse.Library.Adapters;
 

@@ -187,7 +187,7 @@ namespace Warehouse.Fragments
 			var a = new List<Shipments>();
 			try
 			{
-				using (SqlConnection con = new SqlConnection(Helper.dbHelper.ConnectionString))
+				using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
 				{
 					con.Open();
 					SqlDataReader rdr = null;
@@ -237,7 +237,7 @@ namespace Warehouse.Fragments
 			{
 				SqlDataReader rdr = null;
 
-				using (SqlConnection con = new SqlConnection(Helper.dbHelper.ConnectionString))
+				using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
 				{
 					con.Open();
 					// OID and DAY are passed as parameters, so their values never become part of

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Reflection;
 using Warehouse.Library;
 using Warehouse.Library.Adapters;
-using Warehouse.Library.Adapters.Holders;
 using Warehouse.Library.Bluetooth;
 using Warehouse.Library.Views;
 using Warehouse.Library.Data.Tables;
@@ -21,6 +20,8 @@ using System.Runtime.InteropServices;
 
 namespace Warehouse.Fragments
 {
+    using Settings = Warehouse.Library.Settings;
+
     /// <summary>
     /// Scan screen that stamps the current processing stage on each scanned carpet; on intake it
     /// also sets the delivery note number and category.

@@ -6,11 +6,9 @@ using System.Threading.Tasks;
 using Warehouse.Library;
 using Warehouse.Library.Data;
 using Android.Runtime;
-using Warehouse.Library.RestClient;
 using AndroidX.AppCompat.App;
 using Android.App;
 using Warehouse.Library.Data.Tables;
-using Warehouse.Library.RestObjects;
 
 namespace Warehouse.Fragments
 {

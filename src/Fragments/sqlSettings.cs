@@ -61,6 +61,12 @@ namespace Warehouse.Fragments
 						 .UnregisterOnSharedPreferenceChangeListener(this);
 		}
 
+		public void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key)
+		{
+			// A changed server setting makes the open connection stale.
+			TargetHelper?.ResetConnection();
+		}
+
 		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
 		{
 			base.OnCreateOptionsMenu(menu, inflater);
@@ -101,10 +107,10 @@ namespace Warehouse.Fragments
 					else if (Activity.GetType() == typeof(dbSynch))
 					{
 						dbSynch p = (dbSynch)Activity;
-						dbSynchOptions dbo = new dbSynchOptions();
+						Tables dbo = new Tables();
 						p.SupportFragmentManager.BeginTransaction()
 										.SetCustomAnimations(Resource.Animation.abc_grow_fade_in_from_bottom, Resource.Animation.abc_shrink_fade_out_from_bottom, Resource.Animation.popup_enter, Resource.Animation.popup_exit)
-										.Replace(Resource.Id.container, dbo, "Options")
+										.Replace(Resource.Id.flContainer, dbo, "Options")
 										.Commit();
 
 					}
@@ -122,10 +128,10 @@ namespace Warehouse.Fragments
 			// The cast assumes the host is dbSynch; under any other activity it throws
 			// InvalidCastException.
 			dbSynch p = (dbSynch)Activity;
-			dbSynchOptions dbo = new dbSynchOptions();
+			Tables dbo = new Tables();
 			p.SupportFragmentManager.BeginTransaction()
 							.SetCustomAnimations(Resource.Animation.abc_grow_fade_in_from_bottom, Resource.Animation.abc_shrink_fade_out_from_bottom, Resource.Animation.popup_enter, Resource.Animation.popup_exit)
-							.Replace(Resource.Id.container, dbo, "Options")
+							.Replace(Resource.Id.flContainer, dbo, "Options")
 							.Commit();
 		}
 	}

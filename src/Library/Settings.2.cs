@@ -73,8 +73,10 @@ namespace Warehouse.Library
     public enum ConnectionType
     {
         Local = 0,
+        File = Local,
         SqlServer = 1,
-        WebService = 2
+        WebService = 2,
+        Document = 3
     }
 
     /// <summary>

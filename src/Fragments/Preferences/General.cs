@@ -174,10 +174,10 @@ namespace Warehouse.Fragments.Preferences
                     .Value);
                     SetShipment();
                     break;
-                case "unit":
+                case "DimensionIn":
                     // Values 1 to 3 map to DimensionIn meters, centimeters and millimeters.
                     Library.Settings.UnitType = Convert.ToInt16(
-                        ((ListPreference)FindPreference("unit"))
+                        ((ListPreference)FindPreference("DimensionIn"))
                     .Value);
                     SetUnit();
                     break;

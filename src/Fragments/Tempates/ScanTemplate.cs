@@ -13,11 +13,12 @@ using Warehouse.Library;
 using Warehouse.Library.Data;
 using Warehouse.Library.Data.Tables;
 using Warehouse.Library.Views;
-using Warehouse.MainMenu;
 using Xamarin.Essentials;
 
 namespace Warehouse.Fragments.Tempates
 {
+    using Settings = Warehouse.Library.Settings;
+
     /// <summary>
     /// Base screen for scanning: holds the season, partner and code fields, keeps one of them as
     /// the current target for scanner input, and resolves scanned or typed codes against the local

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Xamarin.Essentials;
-using ZXing;
 
 namespace Warehouse.Library.BroadcastReceivers
 {

@@ -419,7 +419,7 @@ namespace Warehouse.Library.Data
                     {
                         // The default service has ServiceType.Unknown, so screens that filter by
                         // service type leave it out unless they ask for Unknown.
-                        _Services.Add(new Warehouse.Library.Data.Tables.Services() { OID = Guid.Empty, CODE = "000", DESCRIPTION = "Αγνωστο", Sort = 0, ServiceType = Tables.ServiceType.Unknown });
+                        _Services.Add(new Warehouse.Library.Data.Tables.Services() { OID = Guid.Empty, CODE = "000", DESCRIPTION = "Αγνωστο", Sort = 0, ServiceType = ServiceType.Unknown });
                     }
                 }
 
@@ -929,20 +929,20 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public List<ScannedCarpets> CheckedToday(string Column)
         {
-            // Column names must match exactly. An unknown name returns an empty list, not null.
+            // Column is the carpet's stage column (CheckIn, RepairOut, ...) and must match exactly. An
+            // unknown name returns an empty list, not null.
             switch (Column)
             {
-                case "Import":
+                case "CheckIn":
                     return Carpets.Where(c => c.CheckIn >= DateTime.Today && c.CheckIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.CheckIn).ToList();
 
-                case "Export":
+                case "CheckOut":
                     return Carpets.Where(c => c.CheckOut >= DateTime.Today && c.CheckOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.CheckOut).ToList();
 
-                case "Sended":
-                    // "Sended" filters on RepairIn, and "Returned" below filters on RepairOut.
+                case "RepairIn":
                     return Carpets.Where(c => c.RepairIn >= DateTime.Today && c.RepairIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.RepairIn).ToList();
 
-                case "Returned":
+                case "RepairOut":
                     return Carpets.Where(c => c.RepairOut >= DateTime.Today && c.RepairOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.RepairOut).ToList();
 
                 case "Shaked":
@@ -1046,6 +1046,30 @@ namespace Warehouse.Library.Data
         public bool ParentDataMissing(long ID)
         {
             return false;
+        }
+
+        /// <summary>
+        /// Φορτώσεις: υπάρχουν μόνο στον Server.
+        /// </summary>
+        public List<Shipments> Shipments
+        {
+            get { return new List<Shipments>(); }
+        }
+
+        public ID GetIdFromResult(Result Result)
+        {
+            CodeParts parts = SplitCode(System.Convert.ToInt64(Result.Text));
+            return new ID() { Seazon = parts.Seazon, Collaborator = parts.Collaborator, Code = parts.Code };
+        }
+
+        public bool ExportNow(long OID, Guid Shelf)
+        {
+            return false;
+        }
+
+        public List<string> PackedDayRelatedShelves(DateTime Packed)
+        {
+            return new List<string>();
         }
 
         public DateTime EmptyDate()
