@@ -15,6 +15,7 @@ using Warehouse.Library;
 using Warehouse.Library.Bluetooth;
 using Warehouse.Library.BroadcastReceivers;
 using Fragment = AndroidX.Fragment.App.Fragment;
+using Result = Warehouse.Library.Result;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace Warehouse
@@ -116,7 +117,7 @@ namespace Warehouse
             {
                 if (mCurrentFragment is ScanTemplate template)
                     template.QueryScanResult(result);
-                else if (mCurrentFragment is Shipment shipment)
+                else if (mCurrentFragment is Fragments.Shipment shipment)
                     shipment.QueryScanResult(result);
                 else if (mCurrentFragment is NewPicking picking)
                     picking.ValidateCode(result);
@@ -203,7 +204,7 @@ namespace Warehouse
                     LoadFragment(new TimeStamps(), Resource.Id.menu_timestamps, "TimeStamps", FragmentDirection.Enter, false);
                     break;
                 case 4:
-                    LoadFragment(new Shipment(), Resource.Id.menu_shipment, "Shipment", FragmentDirection.Enter, false);
+                    LoadFragment(new Fragments.Shipment(), Resource.Id.menu_shipment, "Shipment", FragmentDirection.Enter, false);
                     break;
                 case 5:
                     LoadFragment(new NewPicking(), Resource.Id.menu_picking, "Picking", FragmentDirection.Enter, false);

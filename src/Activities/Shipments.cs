@@ -14,6 +14,7 @@ using AndroidX.RecyclerView.Widget;
 
 using Warehouse.Library.Data.Tables;
 using Warehouse.Library.Adapters;
+using Helper = Warehouse.Library.Helper;
 
 namespace Warehouse.Activities
 {

@@ -13,7 +13,6 @@ using Android.Widget;
 
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
-using AndroidX.AppCompat.Content;
 using AndroidX.Core.App;
 using AndroidX.Core.View;
 using AndroidX.DrawerLayout.Widget;

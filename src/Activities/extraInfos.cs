@@ -6,6 +6,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using Warehouse.Library;
 
 namespace Warehouse.Activities
 {

@@ -22,8 +22,6 @@ using Result = Warehouse.Library.Result;
 
 namespace Warehouse.Fragments
 {
-    using Settings = Warehouse.Library.Settings;
-
     public class NewInventory : FullScanTemplate
     {
         private FloatingActionButton button ;
@@ -148,7 +146,7 @@ namespace Warehouse.Fragments
                             string Title = "Αναζήτηση είδους";
                             string message = "Ελλειπή στοιχεία";
                             
-                            if (Settings.tts_CarpetWarnings)
+                            if (Library.Settings.tts_CarpetWarnings)
                             {
                                 Helper.ErrorMessage(Title, message,false);
                             }

@@ -16,6 +16,7 @@ using Warehouse.Fragments.Tempates;
 using Warehouse.Library;
 using Warehouse.Library.Data.Tables;
 using Warehouse.Library.Views;
+using Result = Warehouse.Library.Result;
 
 namespace Warehouse.Fragments
 {

@@ -14,7 +14,6 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using Warehouse.Library.Views;
 using static Warehouse.Fragments.Notes;
 using Android.App;
-using static AndroidX.Preference.PreferenceDialogFragmentCompat;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
 using Google.Android.Material.Tabs;
 using Xamarin.Essentials;
@@ -30,6 +29,7 @@ using AndroidX.Core.Content;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using Warehouse.Library.Adapters;
+using Warehouse.Library;
 
 namespace Warehouse.Fragments
 {
@@ -260,6 +260,17 @@ namespace Warehouse.Fragments
 
             using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
             {
+                // The coming route days: every day from today on that has a shipment, nearest
+                // first, without the time of day.
+                con.Open();
+                SqlCommand cmd = new SqlCommand("select distinct cast(Day as date) as Day from Shipments where Day >= @Today order by Day", con);
+                cmd.Parameters.Add(new SqlParameter("Today", DateTime.Today));
+                SqlDataReader rdr = cmd.ExecuteReader();
+                while (rdr.Read())
+                {
+                    result.Add((DateTime)rdr["Day"]);
+                }
+                rdr.Close();
             }
 
             return result;
@@ -271,6 +282,18 @@ namespace Warehouse.Fragments
 
             using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
             {
+                // The routes with a shipment on the chosen day: route OID -> route name, by name.
+                con.Open();
+                SqlCommand cmd = new SqlCommand("select distinct r.OID, r.DESCRIPTION from Shipments s join Routes r on r.OID = s.Route " +
+                                                "where s.Day >= @Day and s.Day < @Next order by r.DESCRIPTION", con);
+                cmd.Parameters.Add(new SqlParameter("Day", CurrentDate.Date));
+                cmd.Parameters.Add(new SqlParameter("Next", CurrentDate.Date.AddDays(1)));
+                SqlDataReader rdr = cmd.ExecuteReader();
+                while (rdr.Read())
+                {
+                    result[(Guid)rdr["OID"]] = (string)rdr["DESCRIPTION"];
+                }
+                rdr.Close();
             }
             return result;
         }
@@ -281,6 +304,30 @@ namespace Warehouse.Fragments
 
             using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
             {
+                // The carpets of the chosen route's shipments on the chosen day, in shelf order.
+                // Whole rows are read, since a scan saves the row back with InsertOrUpdateCarpet.
+                // A server error is shown here: the setters and the refresh that call this
+                // method have no catch of their own.
+                try
+                {
+                    con.Open();
+                    SqlCommand cmd = new SqlCommand("select c.* from ShipmentCarpets i join Shipments s on s.OID = i.Shipment " +
+                                                    "join ScannedCarpets c on c.OID = i.Carpet left join Shelves sh on sh.OID = c.Shelf " +
+                                                    "where s.Route = @Route and s.Day >= @Day and s.Day < @Next order by sh.CODE, c.OID", con);
+                    cmd.Parameters.Add(new SqlParameter("Route", CurrentRoute));
+                    cmd.Parameters.Add(new SqlParameter("Day", CurrentDate.Date));
+                    cmd.Parameters.Add(new SqlParameter("Next", CurrentDate.Date.AddDays(1)));
+                    SqlDataReader rdr = cmd.ExecuteReader();
+                    while (rdr.Read())
+                    {
+                        result.Add(Library.Data.SqlServerHelper.Read<ScannedCarpets>(rdr));
+                    }
+                    rdr.Close();
+                }
+                catch (SqlException ex)
+                {
+                    Helper.ErrorMessage("Είδη δρομολογίου", ex.Message, false);
+                }
             }
             return result;
         }

@@ -21,7 +21,6 @@ using Toast = Android.Widget.Toast;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Android.Graphics.Drawables;
 using Warehouse.Library.Adapters.Utils;
-using Java.Interop;
 using Xamarin.Essentials;
 using AndroidViewAnimations;
 

@@ -12,6 +12,7 @@ using System.Threading;
 
 using Android.Graphics;
 using Android.Runtime;
+using Warehouse.Library;
 
 namespace Warehouse.Fragments
 {

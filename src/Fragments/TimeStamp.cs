@@ -18,10 +18,9 @@ using Warehouse.Library.Views;
 using Warehouse.Library.Data.Tables;
 using System.Runtime.InteropServices;
 
+using Result = Warehouse.Library.Result;
 namespace Warehouse.Fragments
 {
-    using Settings = Warehouse.Library.Settings;
-
     /// <summary>
     /// Scan screen that stamps the current processing stage on each scanned carpet; on intake it
     /// also sets the delivery note number and category.
@@ -141,7 +140,7 @@ namespace Warehouse.Fragments
             }
             // On dispatch a carpet with zero length or width only raises a warning when the dims
             // setting is on; the stamp is still saved.
-            if (Object.Equals(CurrentJob.Name, "Export") && Settings.CheckForDims)
+            if (Object.Equals(CurrentJob.Name, "Export") && Library.Settings.CheckForDims)
             {
                 if (CurrentItem.Length * CurrentItem.Width == 0)
                 {
@@ -248,8 +247,8 @@ namespace Warehouse.Fragments
                 {
                     DocuNum.Visibility = ViewStates.Visible;
                     Category.Visibility = ViewStates.Visible;
-                    DocuNum.LockThis(Settings.DocuNumbers);
-                    Category.LockThis(Settings.CategoryOnTimestamp);
+                    DocuNum.LockThis(Library.Settings.DocuNumbers);
+                    Category.LockThis(Library.Settings.CategoryOnTimestamp);
                 }
                 else
                 {
@@ -461,7 +460,7 @@ namespace Warehouse.Fragments
                     Activity.RunOnUiThread(() =>
                     {
                          Category.Description.Text = itemData.DESCRIPTION;
-                        if (Settings.tts_Enabled && Settings.tts_ScannerData)
+                        if (Library.Settings.tts_Enabled && Library.Settings.tts_ScannerData)
                         {
                             // Any speech still in progress is cancelled before the new description
                             // is spoken, so announcements do not queue up.

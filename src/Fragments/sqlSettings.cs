@@ -5,6 +5,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
 using AndroidX.Preference;
 using Android.Content;
+using Warehouse.Library;
 using Warehouse.Library.Data;
 using Warehouse.Activities;
 

@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
-using AndroidX.Core.Text;
 using AndroidX.Fragment.App;
 using AndroidX.Preference;
 
@@ -266,12 +265,12 @@ namespace Warehouse.Fragments.Preferences
             // Get the ListPreference object.
             var pref = (ListPreference)FindPreference("shipment");
 
-            switch ((Shipment)Library.Settings.shipment)
+            switch ((Library.Shipment)Library.Settings.shipment)
             {
-                case Shipment.Customer:
+                case Library.Shipment.Customer:
                     pref.SetSummary(Resource.String.pc_shipment_customer);
                     break;
-                case Shipment.Shelf:
+                case Library.Shipment.Shelf:
                     pref.SetSummary(Resource.String.pc_shipment_shelf);
                     break;
             }

@@ -8,6 +8,7 @@ using System;
 using System.Threading.Tasks;
 using Warehouse.Library.Data;
 using Warehouse.Library.Views;
+using Warehouse.Library;
 
 namespace Warehouse.Fragments.Preferences
 {

@@ -14,6 +14,7 @@ using Warehouse.Library.Data;
 using Warehouse.Library;
 using Xamarin.Essentials;
 using System.Reflection;
+using Android.Content;
 
 namespace Warehouse.Fragments.Tempates
 {

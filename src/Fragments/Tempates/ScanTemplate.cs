@@ -15,6 +15,7 @@ using Warehouse.Library.Data.Tables;
 using Warehouse.Library.Views;
 using Xamarin.Essentials;
 
+using Result = Warehouse.Library.Result;
 namespace Warehouse.Fragments.Tempates
 {
     using Settings = Warehouse.Library.Settings;

@@ -7,7 +7,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Media;
 using Android.Text;
-using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using AndroidSwipeLayout;

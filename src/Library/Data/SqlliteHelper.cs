@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Database;
 using Android.Media;
 using Android.OS;
 using Android.Provider;

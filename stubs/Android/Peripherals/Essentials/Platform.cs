@@ -1,0 +1,16 @@
+// Stand-in for Xamarin.Essentials' Platform: the current activity is the device's top activity.
+namespace Xamarin.Essentials
+{
+    public static partial class Platform
+    {
+        public static Android.App.Activity CurrentActivity => StandIn.Phone.Current?.CurrentActivity;
+
+        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle)
+        {
+        }
+
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+        {
+        }
+    }
+}

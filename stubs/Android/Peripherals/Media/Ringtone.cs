@@ -1,0 +1,43 @@
+// Stand-in for Android's RingtoneManager and Ringtone (Mono.Android): playing prints "[tone] ringtone".
+namespace Android.Media
+{
+    public enum RingtoneType
+    {
+        Ringtone = 1,
+        Notification = 2,
+        Alarm = 4,
+    }
+
+    public partial class RingtoneManager : Java.Lang.Object
+    {
+        public static Android.Net.Uri GetDefaultUri(RingtoneType type)
+        {
+            string name = type == RingtoneType.Notification ? "notification_sound" : type == RingtoneType.Alarm ? "alarm_alert" : "ringtone";
+            return Android.Net.Uri.Parse("content://settings/system/" + name);
+        }
+
+        public static Ringtone GetRingtone(Android.Content.Context context, Android.Net.Uri ringtoneUri)
+        {
+            return new Ringtone(ringtoneUri);
+        }
+    }
+
+    public partial class Ringtone : Java.Lang.Object
+    {
+        internal Ringtone(Android.Net.Uri uri)
+        {
+            Uri = uri;
+        }
+
+        internal Android.Net.Uri Uri { get; }
+
+        public void Play()
+        {
+            StandIn.Phone.Current?.Log("[tone] ringtone");
+        }
+
+        public void Stop()
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for Android's ToneGenerator, Tone and Stream (Mono.Android): a tone prints what would be heard.
+namespace Android.Media
+{
+    public enum Tone
+    {
+        CdmaConfirm,
+        CdmaHighL,
+        SupError,
+    }
+
+    public enum Stream
+    {
+        Ring = 2,
+        Music = 3,
+        Alarm = 4,
+        Notification = 5,
+    }
+
+    public partial class ToneGenerator : Java.Lang.Object
+    {
+        public const int MaxVolume = 100;
+
+        public ToneGenerator(Stream streamType, int volume)
+        {
+        }
+
+        public bool StartTone(Tone toneType)
+        {
+            StandIn.Phone.Current?.Log("[tone] " + toneType);
+            return true;
+        }
+
+        public bool StartTone(Tone toneType, int durationMs) => StartTone(toneType);
+
+        public void Release()
+        {
+        }
+    }
+}
