@@ -30,6 +30,7 @@ namespace StandIn
         readonly object runGate = new object();
         long commandStart;
         long timerBaseline;
+        int busyBaseline;
         readonly Stopwatch clock = Stopwatch.StartNew();
 
         internal readonly Assembly App;
@@ -147,6 +148,7 @@ namespace StandIn
         {
             commandStart = clock.ElapsedMilliseconds;
             timerBaseline = Timer.ActiveCount;
+            busyBaseline = BusyPoolThreads();
         }
 
         /// <summary>Waits until the main looper is empty, no pool work runs, short timers have fired and every
@@ -170,16 +172,21 @@ namespace StandIn
             }
         }
 
+        static int BusyPoolThreads()
+        {
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            ThreadPool.GetMaxThreads(out int max, out _);
+            return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+        }
+
         bool IsIdleNow()
         {
             if (!Loop.IsIdle)
                 return false;
             if (ThreadPool.PendingWorkItemCount > 0)
                 return false;
-            ThreadPool.GetAvailableThreads(out int available, out _);
-            ThreadPool.GetMaxThreads(out int max, out _);
-            int own = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
-            if (max - available > own)
+            // Pool threads already busy when the command started (a test runner's own) are not the app's work.
+            if (BusyPoolThreads() > busyBaseline)
                 return false;
             // Timers started by the command (Task.Delay and the like) count as work for a few seconds; longer-lived
             // ones (connection-pool pruning) are not waited for.

@@ -11,8 +11,6 @@ namespace Android.Bluetooth
 
         public static BluetoothAdapter DefaultAdapter => defaultAdapter;
 
-        public bool IsEnabled => true;
-
         /// <summary>The devices named in bluetooth.txt, one a line: NAME or NAME|ADDRESS (no file: none).</summary>
         public ICollection<BluetoothDevice> BondedDevices => ReadPairedDevices();
 

@@ -4,13 +4,5 @@ namespace Xamarin.Essentials
     public static partial class Platform
     {
         public static Android.App.Activity CurrentActivity => StandIn.Phone.Current?.CurrentActivity;
-
-        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle)
-        {
-        }
-
-        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
-        {
-        }
     }
 }

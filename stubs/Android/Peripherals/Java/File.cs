@@ -29,8 +29,6 @@ namespace Java.IO
 
         public string Name => System.IO.Path.GetFileName(path.TrimEnd('/'));
 
-        public bool IsDirectory => Directory.Exists(path);
-
         public bool Exists() => Directory.Exists(path) || System.IO.File.Exists(path);
 
         /// <summary>Creates the folder and its missing parents; false when it already exists.</summary>

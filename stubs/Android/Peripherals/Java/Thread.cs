@@ -20,10 +20,6 @@ namespace Java.Lang
             target = runnable;
         }
 
-        public string Name { get; set; }
-
-        public bool IsAlive => thread != null && thread.IsAlive;
-
         public virtual void Run()
         {
             target?.Run();
@@ -33,7 +29,7 @@ namespace Java.Lang
         {
             if (thread != null)
                 throw new global::System.InvalidOperationException("Thread already started");
-            thread = new global::System.Threading.Thread(RunGuarded) { IsBackground = true, Name = Name ?? GetType().Name };
+            thread = new global::System.Threading.Thread(RunGuarded) { IsBackground = true, Name = GetType().Name };
             thread.Start();
         }
 

@@ -18,26 +18,19 @@ namespace Android.Media
 
         public static Ringtone GetRingtone(Android.Content.Context context, Android.Net.Uri ringtoneUri)
         {
-            return new Ringtone(ringtoneUri);
+            return new Ringtone();
         }
     }
 
     public partial class Ringtone : Java.Lang.Object
     {
-        internal Ringtone(Android.Net.Uri uri)
+        internal Ringtone()
         {
-            Uri = uri;
         }
-
-        internal Android.Net.Uri Uri { get; }
 
         public void Play()
         {
             StandIn.Phone.Current?.Log("[tone] ringtone");
-        }
-
-        public void Stop()
-        {
         }
     }
 }

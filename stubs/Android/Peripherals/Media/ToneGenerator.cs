@@ -18,22 +18,14 @@ namespace Android.Media
 
     public partial class ToneGenerator : Java.Lang.Object
     {
-        public const int MaxVolume = 100;
-
         public ToneGenerator(Stream streamType, int volume)
         {
         }
 
-        public bool StartTone(Tone toneType)
+        public bool StartTone(Tone toneType, int durationMs)
         {
             StandIn.Phone.Current?.Log("[tone] " + toneType);
             return true;
-        }
-
-        public bool StartTone(Tone toneType, int durationMs) => StartTone(toneType);
-
-        public void Release()
-        {
         }
     }
 }

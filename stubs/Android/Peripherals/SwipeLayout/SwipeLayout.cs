@@ -9,17 +9,14 @@ namespace AndroidSwipeLayout
         public enum ShowMode
         {
             LayDown,
-            PullOut,
         }
 
         public enum Status
         {
-            Middle,
             Open,
             Close,
         }
 
-        ShowMode showMode = ShowMode.PullOut;
         Status status = Status.Close;
 
         public SwipeLayout(Android.Content.Context context) : base(context)
@@ -34,9 +31,10 @@ namespace AndroidSwipeLayout
 
         public event EventHandler<ClosedEventArgs> Closed;
 
-        public void SetShowMode(ShowMode mode) => showMode = mode;
-
-        public ShowMode GetShowMode() => showMode;
+        /// <summary>How the hidden part is revealed; nothing is drawn here, so it changes nothing.</summary>
+        public void SetShowMode(ShowMode mode)
+        {
+        }
 
         public Status GetOpenStatus() => status;
 
