@@ -28,7 +28,8 @@ namespace Warehouse.Tests
                     splash = device.Phone.Screen();
                 }
                 Assert.Contains("textView_version: 1.0 - 1", splash);
-                device.Phone.WaitIdle();
+                for (int i = 0; i < 100 && !(device.Root.mCurrentFragment is NewPacking); i++)
+                    Thread.Sleep(50);
                 Assert.IsType<NewPacking>(device.Root.mCurrentFragment);
             }
         }
