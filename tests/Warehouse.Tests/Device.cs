@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using SQLite;
 using StandIn;
+using Warehouse.Fragments;
 using Warehouse.Library;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +32,10 @@ namespace Warehouse.Tests
 
             Helper.dbHelper = null;
             Phone = Phone.Boot(folder, typeof(Root).Assembly);
+            // The splash opens the database after a delay of its own; wait for the screen it opens.
+            for (int i = 0; i < 200 && Root.mCurrentFragment is Splash; i++)
+                Thread.Sleep(50);
+            Phone.WaitIdle();
         }
 
         public string Folder => Phone.DeviceFolder;

@@ -18,6 +18,7 @@ namespace Warehouse.Tests
                 Assert.IsType<NewPacking>(device.Root.mCurrentFragment);
                 Assert.Contains("0: Πακετάρισμα, enabled", screen);
                 Assert.Contains("basics_code:", screen);
+                Assert.Contains("9998: Συγχρονισμός", screen);
                 Assert.True(File.Exists(device.DatabasePath));
 
                 device.Phone.Post(() => device.Root.LoadFragment(new Splash(), Resource.Id.menu_packing, "Splash", FragmentDirection.Enter, false));

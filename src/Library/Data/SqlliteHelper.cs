@@ -474,6 +474,8 @@ namespace Warehouse.Library.Data
                 {
                     Seazons s = new Seazons() { OID = Guid.Empty, CODE = "000", DESCRIPTION = "Αγνωστη", Sort = 0 };
                     db.Insert(s);
+                    // The season lookup reads the cached list: drop it so a second run finds this row.
+                    _Seazons = null;
                 }
 
                 if (Helper.Is_null(FindObject(ScanItemSource.Category, Guid.Empty)))
