@@ -49,7 +49,10 @@ namespace Warehouse.Tests
         /// <summary>Runs shell commands in order; returns what the last one printed.</summary>
         public string Run(params string[] commands)
         {
-            return commands.Select(c => Phone.Run(c)).Last();
+            string output = null;
+            foreach (string command in commands)
+                output = Phone.Run(command);
+            return output;
         }
 
         /// <summary>Rows written into the local database file before the app opens it.</summary>

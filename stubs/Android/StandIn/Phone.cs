@@ -185,8 +185,12 @@ namespace StandIn
                 return false;
             if (ThreadPool.PendingWorkItemCount > 0)
                 return false;
-            // Pool threads already busy when the command started (a test runner's own) are not the app's work.
-            if (BusyPoolThreads() > busyBaseline)
+            // Pool threads already busy when the command started (a test runner's own) are not the app's work;
+            // once one of them is done, the count it left behind is the new baseline.
+            int busy = BusyPoolThreads();
+            if (busy < busyBaseline)
+                busyBaseline = busy;
+            if (busy > busyBaseline)
                 return false;
             // Timers started by the command (Task.Delay and the like) count as work for a few seconds; longer-lived
             // ones (connection-pool pruning) are not waited for.
