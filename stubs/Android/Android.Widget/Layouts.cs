@@ -78,17 +78,6 @@ namespace Android.Widget
         }
     }
 
-    public partial class Space : View
-    {
-        public Space(Context context) : base(context)
-        {
-        }
-
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
     public partial class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context)

@@ -1,5 +1,5 @@
 // Stand-in for AndroidX.Preference value preferences (AndroidX): DialogPreference, ListPreference (@array entries),
-// EditTextPreference, and the two-state ones (SwitchPreference, SwitchPreferenceCompat, CheckBoxPreference).
+// EditTextPreference, and the two-state SwitchPreference.
 using System;
 using Android.Content;
 using Android.Util;
@@ -213,28 +213,6 @@ namespace AndroidX.Preference
         }
 
         public SwitchPreference(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public partial class SwitchPreferenceCompat : TwoStatePreference
-    {
-        public SwitchPreferenceCompat(Context context) : base(context)
-        {
-        }
-
-        public SwitchPreferenceCompat(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public partial class CheckBoxPreference : TwoStatePreference
-    {
-        public CheckBoxPreference(Context context) : base(context)
-        {
-        }
-
-        public CheckBoxPreference(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }

@@ -210,8 +210,6 @@ namespace StandIn
         {
             switch (view)
             {
-                case CompoundButton compound:
-                    return (compound.Checked ? "[x] " : "[ ] ") + compound.Text;
                 case EditText edit:
                     return string.IsNullOrEmpty(edit.Text) && edit.Hint != null ? $"\"\" (hint: {edit.Hint})" : $"\"{edit.Text}\"";
                 case TextView tv:
