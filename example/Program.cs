@@ -15,11 +15,8 @@ namespace Warehouse.Example
             string folder = Path.GetFullPath(args.Length > 0 ? args[0] : "device");
             Directory.CreateDirectory(folder);
 
-            using (Phone phone = Phone.Boot(folder, typeof(Warehouse.Root).Assembly))
-            {
-                Console.WriteLine(phone.Screen());
+            using (Phone phone = Phone.Boot(folder, typeof(Warehouse.Root).Assembly, Console.Out))
                 Shell.Run(phone, Console.In, Console.Out);
-            }
         }
     }
 }

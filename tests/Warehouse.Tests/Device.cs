@@ -19,7 +19,12 @@ namespace Warehouse.Tests
     {
         public readonly Phone Phone;
 
-        public Device(string prefs = null, params object[] rows)
+        public Device(string prefs = null, params object[] rows) : this(null, prefs, rows)
+        {
+        }
+
+        /// <summary>With echo, the first screen and the event lines are written there as they come.</summary>
+        public Device(TextWriter echo, string prefs, object[] rows)
         {
             string folder = Path.Combine(Path.GetTempPath(), "warehouse-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "shared_prefs"));
@@ -31,7 +36,7 @@ namespace Warehouse.Tests
                 Seed(folder, rows);
 
             Helper.dbHelper = null;
-            Phone = Phone.Boot(folder, typeof(Root).Assembly);
+            Phone = Phone.Boot(folder, typeof(Root).Assembly, echo);
             // The splash opens the database after a delay of its own; wait for the screen it opens.
             for (int i = 0; i < 200 && Root.mCurrentFragment is Splash; i++)
                 Thread.Sleep(50);

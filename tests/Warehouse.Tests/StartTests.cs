@@ -1,7 +1,5 @@
 using System.IO;
-using System.Threading;
 using Warehouse.Fragments;
-using Warehouse.Library;
 using Xunit;
 
 namespace Warehouse.Tests
@@ -12,26 +10,17 @@ namespace Warehouse.Tests
         [Fact]
         public void Start_ShowsVersionThenOpensPackingWithTheDrawerBuilt()
         {
-            using (var device = new Device())
+            var echo = new StringWriter();
+            using (var device = new Device(echo, null, new object[0]))
             {
+                Assert.Contains("textView_version: 1.0 - 1", echo.ToString());
+
                 string screen = device.Phone.Screen();
                 Assert.IsType<NewPacking>(device.Root.mCurrentFragment);
                 Assert.Contains("0: Πακετάρισμα, enabled", screen);
                 Assert.Contains("basics_code:", screen);
                 Assert.Contains("9998: Συγχρονισμός", screen);
                 Assert.True(File.Exists(device.DatabasePath));
-
-                device.Phone.Post(() => device.Root.LoadFragment(new Splash(), Resource.Id.menu_packing, "Splash", FragmentDirection.Enter, false));
-                string splash = "";
-                for (int i = 0; i < 50 && !splash.Contains("textView_version"); i++)
-                {
-                    Thread.Sleep(20);
-                    splash = device.Phone.Screen();
-                }
-                Assert.Contains("textView_version: 1.0 - 1", splash);
-                for (int i = 0; i < 100 && !(device.Root.mCurrentFragment is NewPacking); i++)
-                    Thread.Sleep(50);
-                Assert.IsType<NewPacking>(device.Root.mCurrentFragment);
             }
         }
 

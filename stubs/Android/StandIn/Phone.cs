@@ -73,8 +73,9 @@ namespace StandIn
             Application = new Application();
         }
 
-        /// <summary>Fresh device state in deviceFolder; launches the app's MainLauncher activity and waits until idle.</summary>
-        public static Phone Boot(string deviceFolder, Assembly app)
+        /// <summary>Fresh device state in deviceFolder; launches the app's MainLauncher activity and waits until idle.
+        /// With echo, event lines and the first screen are printed there as they come.</summary>
+        public static Phone Boot(string deviceFolder, Assembly app, TextWriter echo = null)
         {
             current?.Dispose();
             Resetting?.Invoke();
@@ -86,12 +87,20 @@ namespace StandIn
                 && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             if (launcher == null)
                 throw new InvalidOperationException($"No [Activity(MainLauncher = true)] activity in {app.GetName().Name}.");
+            phone.Echo = echo;
             phone.Post(() =>
             {
                 var intent = new Intent(phone.Application, launcher);
                 intent.SetAction(Intent.ActionMain);
                 phone.Application.StartActivity(intent);
             });
+            if (echo != null)
+            {
+                // The first screen, as it shows while the app's own start-up work goes on.
+                while (!phone.Loop.IsIdle)
+                    Thread.Sleep(10);
+                echo.WriteLine(phone.Screen());
+            }
             phone.WaitIdle();
             return phone;
         }
