@@ -102,6 +102,12 @@ namespace StandIn
                 echo.WriteLine(phone.Screen());
             }
             phone.WaitIdle();
+            if (echo != null)
+            {
+                // Printed already: from here on Run returns the events.
+                phone.Echo = null;
+                phone.TakeEvents();
+            }
             return phone;
         }
 
