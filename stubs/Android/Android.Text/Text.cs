@@ -49,20 +49,4 @@ namespace Android.Text
         public ICharSequence SubSequenceFormatted(int start, int end) => new SpannableString(text.Substring(start, end - start));
         public override string ToString() => text;
     }
-
-    public partial class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs(ICharSequence text, int start, int before, int after)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = before;
-            AfterCount = after;
-        }
-
-        public ICharSequence Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
-    }
 }

@@ -60,13 +60,7 @@ namespace Android.Widget
             get => text;
             set
             {
-                string old = text;
                 text = value ?? "";
-                if (old != text)
-                {
-                    TextChanged?.Invoke(this, new TextChangedEventArgs(new SpannableString(text), 0, old.Length, text.Length));
-                    AfterTextChanged?.Invoke(this, EventArgs.Empty);
-                }
             }
         }
 
@@ -110,9 +104,6 @@ namespace Android.Widget
         public void SetFilters(IInputFilter[] filters) => this.filters = filters ?? new IInputFilter[0];
 
         public IInputFilter[] GetFilters() => filters;
-
-        public event EventHandler<TextChangedEventArgs> TextChanged;
-        public event EventHandler AfterTextChanged;
 
         /// <summary>Replaces the text as a user would type it: character by character through the input filters.</summary>
         internal void TypeText(string typed)

@@ -258,7 +258,7 @@ namespace StandIn
                     bool own = longTap ? current.HasLongClickHandler : current.HasClickHandler;
                     if (own)
                         return longTap ? current.PerformLongClick() : current.PerformClick();
-                    return longTap ? adapterView.PerformItemLongClick(current, position, position) : adapterView.PerformItemClick(current, position, position);
+                    return !longTap && adapterView.PerformItemClick(current, position, position);
                 }
                 if (longTap)
                 {
