@@ -7,8 +7,8 @@ using Npgsql;
 namespace System.Data.SqlClient
 {
     /// <summary>
-    /// Takes a SQL Server connection string (Data Source, Initial Catalog, User ID, Password,
-    /// Connect Timeout) and opens the PostgreSQL database it names.
+    /// Takes a SQL Server connection string (Data Source, Initial Catalog, User ID, Password)
+    /// and opens the PostgreSQL database it names.
     /// </summary>
     public sealed class SqlConnection : IDisposable
     {
@@ -38,7 +38,7 @@ namespace System.Data.SqlClient
         /// <summary>Drops the pooled connections of this connection's string.</summary>
         public static void ClearPool(SqlConnection connection) => NpgsqlConnection.ClearPool(connection.Inner);
 
-        /// <summary>SQL Server's keywords to Npgsql's; "host,port" and "tcp:host" as SQL Server writes them.</summary>
+        /// <summary>The keywords SqlServerHelper sends, to Npgsql's; "host,port" as SQL Server writes it.</summary>
         static string ToNpgsql(string connectionString)
         {
             var sql = new DbConnectionStringBuilder { ConnectionString = connectionString ?? "" };
@@ -49,39 +49,23 @@ namespace System.Data.SqlClient
                 switch (key.ToLowerInvariant())
                 {
                     case "data source":
-                    case "server":
-                    case "address":
-                    case "addr":
-                    case "network address":
                         string host = value.Trim();
-                        if (host.StartsWith("tcp:", StringComparison.OrdinalIgnoreCase)) host = host.Substring(4);
                         int comma = host.IndexOf(',');
                         if (comma >= 0)
                         {
                             pg.Port = int.Parse(host.Substring(comma + 1).Trim());
                             host = host.Substring(0, comma);
                         }
-                        int slash = host.IndexOf('\\');
-                        if (slash >= 0) host = host.Substring(0, slash); // named instance: one server here
                         pg.Host = host.Trim();
                         break;
                     case "initial catalog":
-                    case "database":
                         pg.Database = value;
                         break;
                     case "user id":
-                    case "uid":
-                    case "user":
                         pg.Username = value;
                         break;
                     case "password":
-                    case "pwd":
                         pg.Password = value;
-                        break;
-                    case "connect timeout":
-                    case "connection timeout":
-                    case "timeout":
-                        pg.Timeout = int.Parse(value);
                         break;
                 }
             }

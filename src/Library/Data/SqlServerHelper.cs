@@ -590,36 +590,12 @@ namespace Warehouse.Library.Data
         } // Close
 
         /// <summary>
-        /// Κωδικός σάρωσης σε σεζόν, συνεργάτη και αριθμό είδους (ssss ccc ggggg, όπως SplitCode).
-        /// Κωδικός έως 8 ψηφία παίρνει μπροστά τη χρονιά, όπως στη φόρτωση. Μη αριθμός ή άλλο
-        /// μήκος δίνει κενό ID· άγνωστος συνεργάτης δίνει 99999999-…
+        /// Κωδικός σάρωσης σε σεζόν, συνεργάτη και αριθμό είδους, όπως το SplitCode.
         /// </summary>
         public ID GetIdFromResult(Result Result)
         {
-            ID id = new ID() { Seazon = Guid.Empty, Collaborator = Guid.Empty, Code = 0 };
-            string text = (Result == null || Result.Text == null ? "" : Result.Text).Replace("\r", "").Replace("\n", "").Replace("*", "").Trim();
-            if (text.Length == 0 || !text.All(char.IsDigit))
-                return id;
-            if (text.Length <= 8)
-                text = DateTime.Today.Year.ToString("0000") + text.PadLeft(8, '0');
-            if (text.Length != 12 && text.Length != 13)
-                return id;
-
-            string scode = text.Substring(0, 4);
-            string ccode = text.Substring(4, 3);
-            Collaborators collaborator = Collaborators.Where(c => c.CODE != null && c.CODE.Trim() == ccode).FirstOrDefault();
-            id.Collaborator = Helper.Is_null(collaborator) ? new Guid("99999999-9999-9999-9999-999999999999") : collaborator.OID;
-
-            // Η σεζόν με τον κωδικό των 4 πρώτων ψηφίων (του συνεργάτη πρώτα), αλλιώς η σεζόν του
-            // συνεργάτη όπως στο SplitCode.
-            Seazons seazon = Seazons.Where(s => s.CODE != null && s.CODE.Trim() == scode)
-                                    .OrderByDescending(s => !Helper.Is_null(collaborator) && s.Collaborator == collaborator.OID).FirstOrDefault();
-            if (Helper.Is_null(seazon) && !Helper.Is_null(collaborator))
-                seazon = Seazons.Where(s => s.Collaborator == collaborator.OID).FirstOrDefault();
-            id.Seazon = Helper.Is_null(seazon) ? Guid.Empty : seazon.OID;
-
-            id.Code = Convert.ToInt64(text.Substring(7, 5));
-            return id;
+            CodeParts parts = SplitCode(System.Convert.ToInt64(Result.Text));
+            return new ID() { Seazon = parts.Seazon, Collaborator = parts.Collaborator, Code = parts.Code };
         } // GetIdFromResult
 
         /// <summary>

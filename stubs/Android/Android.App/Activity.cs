@@ -84,8 +84,6 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
-        public bool IsDestroyed => LifeState == State.Destroyed;
-
         public virtual void SetContentView(int layoutResID)
         {
             Content.RemoveAllViews();
@@ -148,7 +146,6 @@ namespace Android.App
         protected internal virtual void OnPause() { }
         protected internal virtual void OnStop() { }
         protected internal virtual void OnDestroy() { }
-        protected internal virtual void OnNewIntent(Intent intent) { }
         protected internal virtual void OnSaveInstanceState(Bundle outState) { }
         protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 

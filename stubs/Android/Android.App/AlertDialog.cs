@@ -44,17 +44,6 @@ namespace Android.App
             RebuildFrame();
         }
 
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[whichButton] = (text, handler);
-
-        public Button GetButton(int whichButton)
-        {
-            if (!Buttons.TryGetValue(whichButton, out var button))
-                return null;
-            var view = new Button(Context) { Text = button.Text, Id = ButtonId(whichButton) };
-            view.Click += (s, e) => ClickButton(whichButton);
-            return view;
-        }
-
         static int ButtonId(int which) => which == ButtonPositive ? Android.Resource.Id.Button1 : which == ButtonNegative ? Android.Resource.Id.Button2 : Android.Resource.Id.Button3;
 
         internal void SetItems(string[] items, int checkedItem, ItemMode mode, EventHandler<DialogClickEventArgs> handler)

@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 using Android.Content;
 using Android.Content.PM;
-using Android.Views;
 using StandIn;
 
 namespace Android.App
@@ -42,16 +41,10 @@ namespace Android.App
         public bool MainLauncher { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
-        public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public string Name { get; set; }
-        public bool Exported { get; set; }
         public bool NoHistory { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public LaunchMode LaunchMode { get; set; }
-        public ConfigChanges ConfigurationChanges { get; set; }
-        public SoftInput WindowSoftInputMode { get; set; }
-        public Type ParentActivity { get; set; }
-        public bool AlwaysRetainTaskState { get; set; }
     }
 }

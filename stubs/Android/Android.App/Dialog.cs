@@ -43,10 +43,6 @@ namespace Android.App
 
         public void SetCancelable(bool flag) => Cancelable = flag;
 
-        public void SetCanceledOnTouchOutside(bool cancel)
-        {
-        }
-
         public void SetContentView(View view)
         {
             Frame.RemoveAllViews();

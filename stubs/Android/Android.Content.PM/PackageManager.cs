@@ -35,19 +35,6 @@ namespace Android.Content.PM
         Locked = 14,
     }
 
-    [Flags]
-    public enum ConfigChanges
-    {
-        Keyboard = 16,
-        KeyboardHidden = 32,
-        Orientation = 128,
-        ScreenLayout = 256,
-        UiMode = 512,
-        ScreenSize = 1024,
-        SmallestScreenSize = 2048,
-        Locale = 4,
-    }
-
     public partial class PackageManager : Java.Lang.Object
     {
         readonly Context context;

@@ -48,8 +48,6 @@ namespace Android.Content.Res
         }
 
         public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
-
-        public string GetResourceEntryName(int id) => Phone.Require().Res.EntryName(id) ?? throw new NotFoundException($"Unable to find resource ID #0x{id:x}");
     }
 
     public partial class Configuration : Java.Lang.Object

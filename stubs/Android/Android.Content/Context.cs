@@ -6,12 +6,6 @@ using StandIn;
 
 namespace Android.Content
 {
-    public enum FileCreationMode
-    {
-        Private = 0,
-        Append = 32768,
-    }
-
     public partial class Context : Java.Lang.Object
     {
         public virtual Context ApplicationContext => Phone.Require().Application;
@@ -36,23 +30,6 @@ namespace Android.Content
             return new Java.IO.File(dir);
         }
 
-        public virtual Java.IO.File FilesDir => GetExternalFilesDir(null);
-
-        public virtual Java.IO.File CacheDir
-        {
-            get
-            {
-                string dir = Path.Combine(Phone.Require().DeviceFolder, "cache");
-                Directory.CreateDirectory(dir);
-                return new Java.IO.File(dir);
-            }
-        }
-
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
-        {
-            return PreferencesFile.Named(name);
-        }
-
         public virtual void StartActivity(Intent intent)
         {
             Phone.Require().StartActivity(intent, null, null, -1);
@@ -74,16 +51,6 @@ namespace Android.Content
             lock (phone.Receivers)
                 phone.Receivers.Add((receiver, filter, this));
             return null;
-        }
-
-        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
-        {
-            var phone = Phone.Require();
-            lock (phone.Receivers)
-            {
-                if (phone.Receivers.RemoveAll(r => r.Receiver == receiver) == 0)
-                    throw new ArgumentException("Receiver not registered: " + receiver);
-            }
         }
     }
 

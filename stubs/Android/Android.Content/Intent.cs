@@ -21,13 +21,6 @@ namespace Android.Content
     public partial class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraStream = "android.intent.extra.STREAM";
 
         readonly Bundle extras = new Bundle();
         readonly List<string> categories = new List<string>();
@@ -72,8 +65,6 @@ namespace Android.Content
         public ActivityFlags Flags { get; set; }
         public ICollection<string> Categories => categories;
 
-        public Bundle Extras => extras.IsEmpty ? null : new Bundle(extras);
-
         public Intent SetAction(string action)
         {
             Action = action;
@@ -83,18 +74,6 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data)
         {
             Data = data;
-            return this;
-        }
-
-        public Intent SetType(string type)
-        {
-            Type = type;
-            return this;
-        }
-
-        public Intent SetClass(Context packageContext, Type type)
-        {
-            ComponentType = type;
             return this;
         }
 
@@ -128,24 +107,8 @@ namespace Android.Content
         public Intent PutExtra(string name, IParcelable value) { extras.Put(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { extras.Put(name, value); return this; }
 
-        public Intent PutExtras(Bundle bundle)
-        {
-            extras.PutAll(bundle);
-            return this;
-        }
-
-        public void RemoveExtra(string name) => extras.Remove(name);
-
-        public bool HasExtra(string name) => extras.ContainsKey(name);
-
         public string GetStringExtra(string name) => extras.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras.GetLong(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras.GetBoolean(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => extras.GetDouble(name, defaultValue);
-        public string[] GetStringArrayExtra(string name) => extras.GetStringArray(name);
         public Java.Lang.Object GetParcelableExtra(string name) => extras.GetParcelable(name);
-        public Bundle GetBundleExtra(string name) => extras.GetBundle(name);
 
         public override string ToString() => $"Intent {{ act={Action} cmp={ComponentType?.Name} }}";
     }
@@ -164,13 +127,8 @@ namespace Android.Content
             actions.Add(action);
         }
 
-        public int Priority { get; set; }
-
-        public void AddAction(string action) => actions.Add(action);
         public void AddCategory(string category) => categories.Add(category);
         public bool HasAction(string action) => actions.Contains(action);
-        public int CountActions() => actions.Count;
-        public string GetAction(int index) => actions[index];
     }
 
     public partial class ActivityNotFoundException : Exception

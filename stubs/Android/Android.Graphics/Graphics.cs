@@ -1,6 +1,5 @@
 // Stand-in for Android.Graphics (Mono.Android): Color, Canvas, Rect and Drawable. Nothing is drawn; views keep
 // what they were given so the device screen can show it.
-using System;
 using System.Globalization;
 
 namespace Android.Graphics
@@ -33,17 +32,8 @@ namespace Android.Graphics
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF00FF00));
-        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
-        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
         public static Color Orange => new Color(unchecked((int)0xFFFFA500));
-        public static Color Gray => new Color(unchecked((int)0xFF808080));
-        public static Color LightGray => new Color(unchecked((int)0xFFD3D3D3));
-        public static Color DarkGray => new Color(unchecked((int)0xFFA9A9A9));
         public static Color Transparent => new Color(0);
-
-        public static Color Argb(int a, int r, int g, int b) => new Color(r, g, b, a);
-        public static Color Rgb(int r, int g, int b) => new Color(r, g, b, 255);
 
         /// <summary>#RGB, #RRGGBB or #AARRGGBB.</summary>
         public static Color ParseColor(string colorString)
@@ -112,7 +102,6 @@ namespace Android.Graphics.Drawables
 
         public Rect Bounds { get; private set; } = new Rect();
         public virtual int IntrinsicHeight => 1;
-        public virtual int IntrinsicWidth => 1;
 
         public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
 

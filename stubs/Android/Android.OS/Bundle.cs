@@ -25,10 +25,8 @@ namespace Android.OS
 
         internal void Put(string key, object value) => map[key] = value;
 
-        public bool IsEmpty => map.Count == 0;
         public int Size() => map.Count;
         public bool ContainsKey(string key) => map.ContainsKey(key);
-        public ICollection<string> KeySet() => new List<string>(map.Keys);
         public void Remove(string key) => map.Remove(key);
         public void Clear() => map.Clear();
 
@@ -44,11 +42,7 @@ namespace Android.OS
         public void PutInt(string key, int value) => map[key] = value;
         public void PutLong(string key, long value) => map[key] = value;
         public void PutBoolean(string key, bool value) => map[key] = value;
-        public void PutDouble(string key, double value) => map[key] = value;
         public void PutFloat(string key, float value) => map[key] = value;
-        public void PutStringArray(string key, string[] value) => map[key] = value;
-        public void PutParcelable(string key, IParcelable value) => map[key] = value;
-        public void PutBundle(string key, Bundle value) => map[key] = value;
 
         public string GetString(string key) => map.TryGetValue(key, out var v) && v != null ? Convert.ToString(v, CultureInfo.InvariantCulture) : null;
         public string GetString(string key, string defaultValue) => GetString(key) ?? defaultValue;
@@ -58,10 +52,8 @@ namespace Android.OS
         public long GetLong(string key, long defaultValue) => map.TryGetValue(key, out var v) && (v is long || v is int) ? Convert.ToInt64(v) : defaultValue;
         public bool GetBoolean(string key) => GetBoolean(key, false);
         public bool GetBoolean(string key, bool defaultValue) => map.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
-        public double GetDouble(string key, double defaultValue) => map.TryGetValue(key, out var v) && (v is double || v is float) ? Convert.ToDouble(v) : defaultValue;
         public float GetFloat(string key, float defaultValue) => map.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public string[] GetStringArray(string key) => map.TryGetValue(key, out var v) ? v as string[] : null;
         public Java.Lang.Object GetParcelable(string key) => map.TryGetValue(key, out var v) ? v as Java.Lang.Object : null;
-        public Bundle GetBundle(string key) => map.TryGetValue(key, out var v) ? v as Bundle : null;
     }
 }

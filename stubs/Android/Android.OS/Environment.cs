@@ -8,13 +8,6 @@ namespace Android.OS
     {
         public const string DirectoryDcim = "DCIM";
         public const string DirectoryDownloads = "Download";
-        public const string DirectoryPictures = "Pictures";
-        public const string DirectoryDocuments = "Documents";
-        public const string MediaMounted = "mounted";
-
-        public static string ExternalStorageState => MediaMounted;
-
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Phone.Require().DeviceFolder);
 
         /// <summary>&lt;device folder&gt;/&lt;type&gt;, e.g. DCIM.</summary>
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)

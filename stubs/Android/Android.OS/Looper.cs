@@ -11,13 +11,6 @@ namespace Android.OS
         Looper()
         {
         }
-
-        public static Looper MainLooper => main;
-
-        /// <summary>The main looper on the main thread; null on other threads (they have no looper).</summary>
-        public static Looper MyLooper() => Phone.Current != null && Phone.Current.Loop.IsMainThread ? main : null;
-
-        public bool IsCurrentThread => Phone.Current != null && Phone.Current.Loop.IsMainThread;
     }
 
     public partial class Handler : Java.Lang.Object
@@ -49,10 +42,6 @@ namespace Android.OS
         {
         }
 
-        public static void SetThreadPolicy(ThreadPolicy policy)
-        {
-        }
-
         public sealed partial class VmPolicy : Java.Lang.Object
         {
             public sealed partial class Builder : Java.Lang.Object
@@ -65,7 +54,6 @@ namespace Android.OS
         {
             public sealed partial class Builder : Java.Lang.Object
             {
-                public Builder PermitAll() => this;
                 public ThreadPolicy Build() => new ThreadPolicy();
             }
         }

@@ -1,7 +1,6 @@
 // Stand-in for Android.Views.View (Mono.Android): id, tag, text-free state, visibility, background, click and long
 // click, FindViewById over the tree. Built from layout XML through the (Context, IAttributeSet) constructor.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -18,10 +17,6 @@ namespace Android.Views
     public partial class View : Java.Lang.Object
     {
         public const int NoId = -1;
-
-        IOnClickListener clickListener;
-        IOnLongClickListener longClickListener;
-        Dictionary<int, Java.Lang.Object> keyedTags;
 
         public View(Context context)
         {
@@ -79,11 +74,7 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public bool LongClickable { get; set; }
         public bool Focusable { get; set; }
-        public bool FocusableInTouchMode { get; set; }
         public bool HapticFeedbackEnabled { get; set; } = true;
-        public bool Selected { get; set; }
-        public bool Activated { get; set; }
-        public float Alpha { get; set; } = 1;
         public string ContentDescription { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public IViewParent Parent { get; internal set; }
@@ -94,18 +85,8 @@ namespace Android.Views
         public int Top => 0;
         public int Right => 0;
         public int Bottom => 0;
-        public int PaddingLeft { get; private set; }
-        public int PaddingTop { get; private set; }
-        public int PaddingRight { get; private set; }
-        public int PaddingBottom { get; private set; }
-
-        public void SetPadding(int left, int top, int right, int bottom)
-        {
-            PaddingLeft = left;
-            PaddingTop = top;
-            PaddingRight = right;
-            PaddingBottom = bottom;
-        }
+        public int PaddingLeft { get; }
+        public int PaddingRight { get; }
 
         /// <summary>The background resource last set (layout XML or SetBackgroundResource); 0 for none.</summary>
         public int BackgroundResource { get; private set; }
@@ -135,8 +116,6 @@ namespace Android.Views
             BackgroundResource = 0;
         }
 
-        public void SetBackgroundDrawable(Drawable background) => Background = background;
-
         public View RootView
         {
             get
@@ -162,18 +141,10 @@ namespace Android.Views
             }
         }
 
-        public bool IsFocused => FocusedView.Current == this;
-
         public bool RequestFocus()
         {
             FocusedView.Current = this;
             return true;
-        }
-
-        public void ClearFocus()
-        {
-            if (FocusedView.Current == this)
-                FocusedView.Current = null;
         }
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
@@ -187,26 +158,8 @@ namespace Android.Views
 
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public Java.Lang.Object GetTag(int key) => keyedTags != null && keyedTags.TryGetValue(key, out var v) ? v : null;
-
-        public void SetTag(int key, Java.Lang.Object tag)
-        {
-            keyedTags = keyedTags ?? new Dictionary<int, Java.Lang.Object>();
-            keyedTags[key] = tag;
-        }
-
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
-
-        public partial interface IOnClickListener
-        {
-            void OnClick(View v);
-        }
-
-        public partial interface IOnLongClickListener
-        {
-            bool OnLongClick(View v);
-        }
 
         public partial class LongClickEventArgs : EventArgs
         {
@@ -218,20 +171,8 @@ namespace Android.Views
             public bool Handled { get; set; }
         }
 
-        public void SetOnClickListener(IOnClickListener l)
-        {
-            clickListener = l;
-            Clickable = true;
-        }
-
-        public void SetOnLongClickListener(IOnLongClickListener l)
-        {
-            longClickListener = l;
-            LongClickable = true;
-        }
-
-        internal bool HasClickHandler => Click != null || clickListener != null;
-        internal bool HasLongClickHandler => LongClick != null || longClickListener != null;
+        internal bool HasClickHandler => Click != null;
+        internal bool HasLongClickHandler => LongClick != null;
 
         public virtual bool PerformClick()
         {
@@ -239,11 +180,6 @@ namespace Android.Views
                 return false;
             OnPerformClick();
             bool handled = false;
-            if (clickListener != null)
-            {
-                clickListener.OnClick(this);
-                handled = true;
-            }
             if (Click != null)
             {
                 Click(this, EventArgs.Empty);
@@ -256,15 +192,11 @@ namespace Android.Views
         {
         }
 
-        public bool CallOnClick() => PerformClick();
-
         public virtual bool PerformLongClick()
         {
             if (!Enabled)
                 return false;
             bool handled = false;
-            if (longClickListener != null)
-                handled = longClickListener.OnLongClick(this);
             if (LongClick != null)
             {
                 var args = new LongClickEventArgs(true);

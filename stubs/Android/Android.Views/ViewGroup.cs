@@ -64,8 +64,6 @@ namespace Android.Views
             }
         }
 
-        public virtual void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
-
         public virtual void RemoveAllViews()
         {
             foreach (var child in children.ToArray())
@@ -97,9 +95,6 @@ namespace Android.Views
 
         public partial class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
-            public const int WrapContent = -2;
-
             public LayoutParams(int width, int height)
             {
                 Width = width;
@@ -115,11 +110,6 @@ namespace Android.Views
             public MarginLayoutParams(int width, int height) : base(width, height)
             {
             }
-
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Android.Views.Window (Mono.Android): flags and soft-input mode are kept, nothing else happens.
-using Android.Graphics;
 
 namespace Android.Views
 {
@@ -16,10 +15,6 @@ namespace Android.Views
 
         public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
-        public void SetStatusBarColor(Color color)
-        {
-        }
     }
 }

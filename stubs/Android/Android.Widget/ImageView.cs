@@ -1,7 +1,6 @@
 // Stand-in for Android.Widget.ImageView and ImageButton (Mono.Android): keeps the image it shows (a resource,
 // a drawable or a file Uri) so the device screen can name it.
 using Android.Content;
-using Android.Graphics.Drawables;
 using Android.Util;
 using StandIn;
 
@@ -39,12 +38,6 @@ namespace Android.Widget
         {
             ImageUri = uri;
             ImageResource = 0;
-        }
-
-        public void SetImageDrawable(Drawable drawable)
-        {
-            ImageResource = drawable?.ResourceId ?? 0;
-            ImageUri = null;
         }
     }
 

@@ -1,10 +1,8 @@
 // Stand-in for Android.Widget.TextView, EditText and Button (Mono.Android): text (literal or @string), hint,
-// text size, colour, input type and input filters; typing goes through the filters as on a device.
-using System;
+// text size, input type and input filters; typing goes through the filters as on a device.
 using System.Collections.Generic;
 using System.Globalization;
 using Android.Content;
-using Android.Graphics;
 using Android.Text;
 using Android.Util;
 using Android.Views;
@@ -64,12 +62,6 @@ namespace Android.Widget
             }
         }
 
-        public ICharSequence TextFormatted
-        {
-            get => new SpannableString(text);
-            set => Text = value?.ToString();
-        }
-
         public void SetText(int resid) => Text = Phone.Require().Res.GetString(resid);
 
         public void SetText(string text, BufferType type) => Text = text;
@@ -79,8 +71,6 @@ namespace Android.Widget
         public void Append(string more) => Text = text + more;
 
         public string Hint { get; set; }
-
-        public void SetHint(int resid) => Hint = Phone.Require().Res.GetString(resid);
 
         /// <summary>The size last set, in the unit it was given (layout textSize or SetTextSize).</summary>
         public float TextSize { get; set; } = 14;
@@ -93,17 +83,9 @@ namespace Android.Widget
             TextSize = size;
         }
 
-        public Color? TextColor { get; private set; }
-
-        public void SetTextColor(Color color) => TextColor = color;
-
-        public GravityFlags Gravity { get; set; }
-
         public virtual InputTypes InputType { get; set; }
 
         public void SetFilters(IInputFilter[] filters) => this.filters = filters ?? new IInputFilter[0];
-
-        public IInputFilter[] GetFilters() => filters;
 
         /// <summary>Replaces the text as a user would type it: character by character through the input filters.</summary>
         internal void TypeText(string typed)
@@ -151,14 +133,6 @@ namespace Android.Widget
         }
 
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
-        {
-        }
-
-        public void SelectAll()
-        {
-        }
-
-        public void SetSelection(int index)
         {
         }
 

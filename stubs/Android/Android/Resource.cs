@@ -5,37 +5,26 @@ namespace Android
     {
         public sealed partial class Attribute
         {
-            public const int TextAppearanceLarge = 16842816;
             public const int AlertDialogIcon = 16843605;
         }
 
         public sealed partial class Color
         {
-            public const int DarkerGray = 17170432;
             public const int White = 17170443;
             public const int Black = 17170444;
             public const int Transparent = 17170445;
             public const int HoloBlueLight = 17170450;
-            public const int HoloBlueDark = 17170451;
             public const int HoloGreenLight = 17170452;
-            public const int HoloGreenDark = 17170453;
             public const int HoloRedLight = 17170454;
-            public const int HoloRedDark = 17170455;
             public const int HoloOrangeLight = 17170456;
-            public const int HoloOrangeDark = 17170457;
-            public const int HoloPurple = 17170458;
-            public const int HoloBlueBright = 17170459;
         }
 
         public sealed partial class Drawable
         {
-            public const int IcDialogAlert = 17301543;
-            public const int IcMenuSearch = 17301583;
         }
 
         public sealed partial class Id
         {
-            public const int Checkbox = 16908289;
             public const int Content = 16908290;
             public const int Edit = 16908291;
             public const int Empty = 16908292;
@@ -45,7 +34,6 @@ namespace Android
             public const int Message = 16908299;
             public const int Summary = 16908304;
             public const int Text1 = 16908308;
-            public const int Text2 = 16908309;
             public const int Title = 16908310;
             public const int Button1 = 16908313;
             public const int Button2 = 16908314;
@@ -69,7 +57,6 @@ namespace Android
             public const int Cancel = 17039360;
             public const int No = 17039369;
             public const int Ok = 17039370;
-            public const int Yes = 17039379;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for AndroidX.AppCompat.App.ActionBarDrawerToggle (AndroidX): the drawer icon of the app bar. Home opens
-// and closes the drawer while the indicator is enabled; with it off the toolbar's listener gets the tap.
+// and closes the drawer while the indicator is enabled.
 using Android.App;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
@@ -9,30 +9,14 @@ namespace AndroidX.AppCompat.App
 {
     public partial class ActionBarDrawerToggle : Java.Lang.Object, DrawerLayoutView.IDrawerListener
     {
-        readonly Activity activity;
         readonly DrawerLayoutView drawer;
-        readonly Toolbar toolbar;
-
-        public ActionBarDrawerToggle(Activity activity, DrawerLayoutView drawerLayout, int openDrawerContentDescRes, int closeDrawerContentDescRes)
-            : this(activity, drawerLayout, null, openDrawerContentDescRes, closeDrawerContentDescRes)
-        {
-        }
 
         public ActionBarDrawerToggle(Activity activity, DrawerLayoutView drawerLayout, Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes)
         {
-            this.activity = activity;
             drawer = drawerLayout;
-            this.toolbar = toolbar;
-            if (toolbar != null)
-                toolbar.SetNavigationOnClickListener(new NavigationListener(this));
         }
 
         public bool DrawerIndicatorEnabled { get; set; } = true;
-
-        public bool DrawerSlideAnimationEnabled { get; set; } = true;
-
-        /// <summary>Called for a navigation tap while the drawer indicator is off.</summary>
-        public View.IOnClickListener ToolbarNavigationClickListener { get; set; }
 
         public void SyncState()
         {
@@ -65,23 +49,5 @@ namespace AndroidX.AppCompat.App
         public virtual void OnDrawerClosed(View drawerView) { }
         public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
         public virtual void OnDrawerStateChanged(int newState) { }
-
-        sealed class NavigationListener : Java.Lang.Object, View.IOnClickListener
-        {
-            readonly ActionBarDrawerToggle toggle;
-
-            public NavigationListener(ActionBarDrawerToggle toggle)
-            {
-                this.toggle = toggle;
-            }
-
-            public void OnClick(View v)
-            {
-                if (toggle.DrawerIndicatorEnabled)
-                    toggle.Toggle();
-                else
-                    toggle.ToolbarNavigationClickListener?.OnClick(v);
-            }
-        }
     }
 }

@@ -2,7 +2,6 @@
 // Toolbar set with SetSupportActionBar; the activity title shows in it.
 using Android.Views;
 using AndroidX.AppCompat.Widget;
-using StandIn;
 
 namespace AndroidX.AppCompat.App
 {
@@ -35,10 +34,6 @@ namespace AndroidX.AppCompat.App
             if (actionBar != null)
                 actionBar.Toolbar.Title = value;
         }
-
-        public virtual bool OnSupportNavigateUp() => false;
-
-        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
     }
 
     public partial class ActionBar : Java.Lang.Object
@@ -72,10 +67,6 @@ namespace AndroidX.AppCompat.App
         public bool DisplayHomeAsUp { get; private set; }
 
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUp = showHomeAsUp;
-        public void SetHomeButtonEnabled(bool enabled) { }
-        public void SetDisplayShowHomeEnabled(bool showHome) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public void SetHomeAsUpIndicator(int resId) => Toolbar.SetNavigationIcon(resId);
         public void SetIcon(int resId) { }
         public void Show() => Toolbar.Visibility = ViewStates.Visible;
         public void Hide() => Toolbar.Visibility = ViewStates.Gone;

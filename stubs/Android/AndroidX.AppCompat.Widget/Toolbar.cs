@@ -1,5 +1,4 @@
 // Stand-in for AndroidX.AppCompat.Widget.Toolbar (AndroidX): the app bar; the device screen shows its title.
-using System;
 using Android.Content;
 using Android.Util;
 using Android.Views;
@@ -10,8 +9,6 @@ namespace AndroidX.AppCompat.Widget
     [Android.Runtime.Register("androidx.appcompat.widget.Toolbar")]
     public partial class Toolbar : ViewGroup
     {
-        IOnClickListener navigationListener;
-
         public Toolbar(Context context) : base(context)
         {
         }
@@ -32,40 +29,7 @@ namespace AndroidX.AppCompat.Widget
 
         public string Title { get; set; }
         public string Subtitle { get; set; }
-        public int NavigationIconResource { get; private set; }
 
         public void SetTitle(int resId) => Title = Phone.Require().Res.GetString(resId);
-        public void SetSubtitle(int resId) => Subtitle = Phone.Require().Res.GetString(resId);
-        public void SetNavigationIcon(int resId) => NavigationIconResource = resId;
-
-        public event EventHandler<NavigationClickEventArgs> NavigationClick;
-
-        public void SetNavigationOnClickListener(IOnClickListener listener) => navigationListener = listener;
-
-        /// <summary>A tap on the navigation (up / drawer) button.</summary>
-        internal bool PerformNavigationClick()
-        {
-            if (navigationListener != null)
-            {
-                navigationListener.OnClick(this);
-                return true;
-            }
-            if (NavigationClick != null)
-            {
-                NavigationClick(this, new NavigationClickEventArgs(this));
-                return true;
-            }
-            return false;
-        }
-
-        public partial class NavigationClickEventArgs : EventArgs
-        {
-            public NavigationClickEventArgs(View view)
-            {
-                View = view;
-            }
-
-            public View View { get; }
-        }
     }
 }

@@ -11,10 +11,6 @@ namespace AndroidX.DrawerLayout.Widget
     [Android.Runtime.Register("androidx.drawerlayout.widget.DrawerLayout")]
     public partial class DrawerLayout : ViewGroup
     {
-        public const int LockModeUnlocked = 0;
-        public const int LockModeLockedClosed = 1;
-        public const int LockModeLockedOpen = 2;
-
         readonly List<IDrawerListener> listeners = new List<IDrawerListener>();
 
         public DrawerLayout(Context context) : base(context)
@@ -30,8 +26,6 @@ namespace AndroidX.DrawerLayout.Widget
         }
 
         public bool IsOpen { get; private set; }
-
-        public int LockMode { get; private set; }
 
         public partial interface IDrawerListener
         {
@@ -65,13 +59,6 @@ namespace AndroidX.DrawerLayout.Widget
         public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
 
         public void AddDrawerListener(IDrawerListener listener) => listeners.Add(listener);
-        public void RemoveDrawerListener(IDrawerListener listener) => listeners.Remove(listener);
-        public void SetDrawerListener(IDrawerListener listener)
-        {
-            listeners.Clear();
-            if (listener != null)
-                listeners.Add(listener);
-        }
 
         /// <summary>The drawer: the last child (the NavigationView in the usual layout).</summary>
         View DrawerView => ChildCount > 1 ? GetChildAt(ChildCount - 1) : null;
@@ -83,8 +70,6 @@ namespace AndroidX.DrawerLayout.Widget
         public void CloseDrawers() => SetOpen(false);
         public bool IsDrawerOpen(int drawerGravity) => IsOpen;
         public bool IsDrawerOpen(View drawer) => IsOpen;
-        public bool IsDrawerVisible(int drawerGravity) => IsOpen;
-        public void SetDrawerLockMode(int lockMode) => LockMode = lockMode;
 
         void SetOpen(bool open)
         {

@@ -34,8 +34,6 @@ namespace AndroidX.Fragment.App
 
         public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
 
-        public FragmentManager ParentFragmentManager => FragmentManager ?? throw new InvalidOperationException($"Fragment {this} not associated with a fragment manager.");
-
         public View View { get; internal set; }
 
         public string Tag { get; internal set; }
@@ -49,10 +47,6 @@ namespace AndroidX.Fragment.App
         public bool IsVisible => IsAdded && View != null && View.Visibility == ViewStates.Visible && !IsHidden;
 
         public bool IsHidden { get; internal set; }
-
-        public bool IsResumed => LifeState == State.Resumed;
-
-        public bool IsDetached => Activity == null;
 
         public bool HasOptionsMenu
         {
@@ -77,11 +71,7 @@ namespace AndroidX.Fragment.App
 
         public Context RequireContext() => RequireActivity();
 
-        public View RequireView() => View ?? throw new InvalidOperationException($"Fragment {this} did not return a View from OnCreateView() or this was called before OnCreateView().");
-
         public string GetString(int resId) => RequireContext().GetString(resId);
-
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
 
         public void StartActivity(Intent intent) => Phone.Require().StartActivity(intent, RequireActivity(), null, -1);
 

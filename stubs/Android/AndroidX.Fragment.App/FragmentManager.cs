@@ -28,10 +28,6 @@ namespace AndroidX.Fragment.App
 
         public int BackStackEntryCount => backStack.Count;
 
-        public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
-
-        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.ContainerId == id);
-
         internal bool IsAdded(Fragment fragment) => added.Contains(fragment);
 
         internal int Enqueue(FragmentTransaction transaction)
@@ -58,12 +54,6 @@ namespace AndroidX.Fragment.App
                 Execute(next);
                 any = true;
             }
-        }
-
-        internal void ExecuteNow(FragmentTransaction transaction)
-        {
-            ExecutePendingTransactions();
-            Execute(transaction);
         }
 
         void Execute(FragmentTransaction t)
@@ -263,8 +253,6 @@ namespace AndroidX.Fragment.App
             return false;
         }
 
-        public void PopBackStack() => Phone.Require().Loop.Enqueue(() => PopBackStackImmediate());
-
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
@@ -344,10 +332,6 @@ namespace AndroidX.Fragment.App
 
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
 
-        public FragmentTransaction SetTransition(int transit) => this;
-
-        public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
-
         public FragmentTransaction AddToBackStack(string name)
         {
             ToBackStack = true;
@@ -367,15 +351,5 @@ namespace AndroidX.Fragment.App
             MarkCommitted();
             return manager.Enqueue(this);
         }
-
-        public int CommitAllowingStateLoss() => Commit();
-
-        public void CommitNow()
-        {
-            MarkCommitted();
-            manager.ExecuteNow(this);
-        }
-
-        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 }

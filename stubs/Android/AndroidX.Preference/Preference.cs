@@ -50,7 +50,6 @@ namespace AndroidX.Preference
         public bool Selectable { get; set; } = true;
         public bool Persistent { get; set; } = true;
         public bool Visible { get; set; } = true;
-        public bool IconSpaceReserved { get; set; }
         public string Fragment { get; set; }
         public int Order { get; set; } = int.MaxValue;
         public Intent Intent { get; set; }
@@ -58,8 +57,6 @@ namespace AndroidX.Preference
         public PreferenceManager PreferenceManager { get; internal set; }
 
         internal object DefaultValue { get; private set; }
-
-        public void SetDefaultValue(Java.Lang.Object defaultValue) => DefaultValue = defaultValue is JavaValue v ? v.Value : defaultValue;
 
         public ISharedPreferences SharedPreferences => PreferenceManager?.SharedPreferences;
 
@@ -77,15 +74,7 @@ namespace AndroidX.Preference
             set => summary = value;
         }
 
-        public Java.Lang.ICharSequence SummaryFormatted
-        {
-            get => Summary == null ? null : new JavaValue(Summary);
-            set => Summary = value?.ToString();
-        }
-
         public void SetSummary(int summaryResId) => Summary = Context.GetString(summaryResId);
-
-        internal string RawSummary => summary;
 
         public bool ShouldPersist() => PreferenceManager != null && Persistent && !string.IsNullOrEmpty(Key);
 
@@ -207,10 +196,6 @@ namespace AndroidX.Preference
         {
         }
 
-        public int PreferenceCount => children.Count;
-
-        public Preference GetPreference(int index) => children[index];
-
         public bool AddPreference(Preference preference)
         {
             children.Add(preference);
@@ -218,12 +203,6 @@ namespace AndroidX.Preference
             if (PreferenceManager != null)
                 preference.Attach(PreferenceManager);
             return true;
-        }
-
-        public bool RemovePreference(Preference preference)
-        {
-            preference.Parent = null;
-            return children.Remove(preference);
         }
 
         public void RemoveAll() => children.Clear();

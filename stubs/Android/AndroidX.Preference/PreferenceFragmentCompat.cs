@@ -2,7 +2,6 @@
 // (OnCreatePreferences), shows the preference list, and opens the dialog of a tapped list or text preference,
 // storing the answer.
 using System;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -52,15 +51,6 @@ namespace AndroidX.Preference
         {
             RequirePreferenceManager();
             PreferenceScreen = PreferenceManager.InflateFromResource(Context, preferencesResId, PreferenceScreen);
-        }
-
-        public void SetPreferencesFromResource(int preferencesResId, string key)
-        {
-            RequirePreferenceManager();
-            var screen = PreferenceManager.InflateFromResource(Context, preferencesResId, null);
-            if (key != null)
-                screen = screen.FindPreference(key) as PreferenceScreen ?? throw new ArgumentException("Preference object with key " + key + " is not a PreferenceScreen");
-            PreferenceScreen = screen;
         }
 
         void RequirePreferenceManager()

@@ -30,8 +30,6 @@ namespace AndroidX.Preference
 
         public Preference FindPreference(string key) => PreferenceScreen?.FindPreference(key);
 
-        public PreferenceScreen CreatePreferenceScreen(Context context) => new PreferenceScreen(context) { PreferenceManager = this };
-
         /// <summary>Inflates preference XML; with a root screen the preferences are added to it.</summary>
         public PreferenceScreen InflateFromResource(Context context, int resId, PreferenceScreen rootPreferences)
         {
@@ -50,8 +48,6 @@ namespace AndroidX.Preference
         }
 
         public static ISharedPreferences GetDefaultSharedPreferences(Context context) => PreferencesFile.Default;
-
-        public static string GetDefaultSharedPreferencesName(Context context) => PreferencesFile.DefaultName;
 
         /// <summary>Writes the XML's default values for keys that have none; once only, unless readAgain.</summary>
         public static void SetDefaultValues(Context context, int resId, bool readAgain)

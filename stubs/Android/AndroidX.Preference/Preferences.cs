@@ -87,12 +87,6 @@ namespace AndroidX.Preference
             }
         }
 
-        public void SetValueIndex(int index)
-        {
-            if (entryValues != null)
-                Value = entryValues[index];
-        }
-
         /// <summary>A "%s" in the summary shows the chosen entry, as ListPreference does.</summary>
         public override string Summary
         {

@@ -37,10 +37,6 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        public bool HasFixedSize { get; private set; }
-
-        public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
-
         public void SetAdapter(Adapter adapter)
         {
             this.adapter?.Detach(this);
@@ -66,15 +62,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public void AddItemDecoration(ItemDecoration decor) => decorations.Add(decor);
 
-        public void RemoveItemDecoration(ItemDecoration decor) => decorations.Remove(decor);
-
-        public int ItemDecorationCount => decorations.Count;
-
         public void ScrollToPosition(int position)
-        {
-        }
-
-        public void SmoothScrollToPosition(int position)
         {
         }
 
@@ -140,23 +128,7 @@ namespace AndroidX.RecyclerView.Widget
             RequestLayout();
         }
 
-        internal void ItemsInserted(int start, int count)
-        {
-            foreach (var h in holders)
-            {
-                if (h.Position >= start)
-                    h.Position += count;
-            }
-            RequestLayout();
-        }
-
         public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.Position == position && h.Position != NoPosition);
-
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-
-        public ViewHolder GetChildViewHolder(View child) => holders.FirstOrDefault(h => h.ItemView == child);
-
-        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.Position ?? NoPosition;
 
         public abstract partial class Adapter : Java.Lang.Object
         {
@@ -176,23 +148,11 @@ namespace AndroidX.RecyclerView.Widget
 
             public virtual long GetItemId(int position) => NoPosition;
 
-            public bool HasStableIds { get; set; }
-
             public void NotifyDataSetChanged() => views.ToList().ForEach(v => v.RequestLayout());
-
-            public void NotifyItemChanged(int position) => NotifyDataSetChanged();
 
             public void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyDataSetChanged();
 
-            public void NotifyItemInserted(int position) => views.ToList().ForEach(v => v.ItemsInserted(position, 1));
-
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => views.ToList().ForEach(v => v.ItemsInserted(positionStart, itemCount));
-
             public void NotifyItemRemoved(int position) => views.ToList().ForEach(v => v.ItemsRemoved(position, 1));
-
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => views.ToList().ForEach(v => v.ItemsRemoved(positionStart, itemCount));
-
-            public void NotifyItemMoved(int fromPosition, int toPosition) => NotifyDataSetChanged();
         }
 
         public abstract partial class ViewHolder : Java.Lang.Object
@@ -208,13 +168,8 @@ namespace AndroidX.RecyclerView.Widget
             internal int Position = NoPosition;
 
             public int AdapterPosition => Position;
-            public int BindingAdapterPosition => Position;
-            public int AbsoluteAdapterPosition => Position;
-            public int LayoutPosition => Position;
-            public int OldPosition => NoPosition;
             public long ItemId { get; internal set; } = NoPosition;
             public int ItemViewType { get; internal set; }
-            public bool IsRecyclable { get; set; } = true;
         }
 
         public abstract partial class LayoutManager : Java.Lang.Object
@@ -242,15 +197,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public abstract partial class ItemDecoration : Java.Lang.Object
         {
-            public virtual void OnDraw(Canvas c, RecyclerView parent, State state)
-            {
-            }
-
             public virtual void OnDrawOver(Canvas c, RecyclerView parent, State state)
-            {
-            }
-
-            public virtual void GetItemOffsets(Rect outRect, View view, RecyclerView parent, State state)
             {
             }
         }
@@ -273,9 +220,5 @@ namespace AndroidX.RecyclerView.Widget
 
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
-        public bool StackFromEnd { get; set; }
-
-        public int FindFirstVisibleItemPosition() => ItemCount > 0 ? 0 : RecyclerView.NoPosition;
-        public int FindLastVisibleItemPosition() => ItemCount - 1;
     }
 }

@@ -10,9 +10,6 @@ namespace AndroidX.SwipeRefreshLayout.Widget
     public partial class SwipeRefreshLayout : Android.Views.ViewGroup
     {
         public const int Default = 1;
-        public const int Large = 0;
-
-        IOnRefreshListener listener;
 
         public SwipeRefreshLayout(Context context) : base(context)
         {
@@ -28,16 +25,7 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 
         public event EventHandler Refresh;
 
-        public partial interface IOnRefreshListener
-        {
-            void OnRefresh();
-        }
-
-        public void SetOnRefreshListener(IOnRefreshListener listener) => this.listener = listener;
-
         public void SetColorSchemeColors(params int[] colors) => ColorSchemeColors = colors;
-
-        public void SetColorSchemeResources(params int[] colorResIds) => ColorSchemeColors = colorResIds;
 
         public void SetDistanceToTriggerSync(int distance)
         {
@@ -47,17 +35,12 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         {
         }
 
-        public void SetProgressViewOffset(bool scale, int start, int end)
-        {
-        }
-
         /// <summary>The user's pull-down gesture.</summary>
         internal bool Pull()
         {
             if (!Enabled)
                 return false;
             Refreshing = true;
-            listener?.OnRefresh();
             Refresh?.Invoke(this, EventArgs.Empty);
             return true;
         }

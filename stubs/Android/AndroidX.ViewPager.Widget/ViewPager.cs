@@ -53,8 +53,6 @@ namespace AndroidX.ViewPager.Widget
             set => SetCurrentItem(value, false);
         }
 
-        public int OffscreenPageLimit { get; set; } = 1;
-
         public event EventHandler<PageSelectedEventArgs> PageSelected;
 
         internal event EventHandler AdapterChanged;
@@ -142,8 +140,6 @@ namespace AndroidX.ViewPager.Widget
         public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
 
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-
-        public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
 
         public virtual void StartUpdate(ViewGroup container)
         {

@@ -15,7 +15,6 @@ namespace Google.Android.Material.Navigation
     {
         readonly MenuImpl menu = new MenuImpl();
         readonly List<View> headers = new List<View>();
-        IOnNavigationItemSelectedListener listener;
 
         public NavigationView(Context context) : base(context)
         {
@@ -34,10 +33,6 @@ namespace Google.Android.Material.Navigation
         }
 
         public IMenu Menu => menu;
-
-        public int HeaderCount => headers.Count;
-
-        public View GetHeaderView(int index) => headers[index];
 
         public View InflateHeaderView(int res)
         {
@@ -75,13 +70,6 @@ namespace Google.Android.Material.Navigation
 
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
 
-        public partial interface IOnNavigationItemSelectedListener
-        {
-            bool OnNavigationItemSelected(IMenuItem menuItem);
-        }
-
-        public void SetNavigationItemSelectedListener(IOnNavigationItemSelectedListener listener) => this.listener = listener;
-
         public partial class NavigationItemSelectedEventArgs : EventArgs
         {
             public NavigationItemSelectedEventArgs(bool handled, IMenuItem menuItem)
@@ -98,8 +86,6 @@ namespace Google.Android.Material.Navigation
         internal bool Select(IMenuItem item)
         {
             bool handled = false;
-            if (listener != null)
-                handled = listener.OnNavigationItemSelected(item);
             if (NavigationItemSelected != null)
             {
                 var args = new NavigationItemSelectedEventArgs(true, item);

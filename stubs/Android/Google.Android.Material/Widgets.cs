@@ -41,11 +41,6 @@ namespace Google.Android.Material.Tabs
         {
         }
 
-        /// <summary>One tab per page of the pager, the selected one following its current item.</summary>
-        public int TabCount => pager?.Adapter?.Count ?? 0;
-
-        public int SelectedTabPosition => pager?.CurrentItem ?? -1;
-
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager) => SetupWithViewPager(viewPager, true);
 
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager, bool autoRefresh)
@@ -60,8 +55,6 @@ namespace Google.Android.Material.Snackbar
     public partial class Snackbar : Java.Lang.Object
     {
         public const int LengthIndefinite = -2;
-        public const int LengthShort = -1;
-        public const int LengthLong = 0;
 
         string text;
         string actionText;

@@ -105,39 +105,6 @@ namespace StandIn
 
         public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (IsMainThread)
-            {
-                d(state);
-                return;
-            }
-            Exception error = null;
-            using (var done = new ManualResetEventSlim())
-            {
-                Enqueue(() =>
-                {
-                    try
-                    {
-                        d(state);
-                    }
-                    catch (Exception e)
-                    {
-                        error = e;
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                });
-                done.Wait();
-            }
-            if (error != null)
-                throw error;
-        }
-
-        public override SynchronizationContext CreateCopy() => this;
-
         public void Stop()
         {
             lock (gate)

@@ -308,19 +308,16 @@ namespace StandIn
     /// <summary>What the stand-in reads of AndroidManifest.xml.</summary>
     internal sealed class Manifest
     {
-        public readonly string Package = "com.companyname.warehouse";
-        public readonly string VersionName = "1.0";
-        public readonly int VersionCode = 1;
+        public readonly string Package;
+        public readonly string VersionName;
+        public readonly int VersionCode;
 
         public Manifest(string path)
         {
-            if (!File.Exists(path))
-                return;
             var root = System.Xml.Linq.XDocument.Load(path).Root;
-            Package = (string)root.Attribute("package") ?? Package;
-            VersionName = Res.Attr(root, "versionName") ?? VersionName;
-            if (int.TryParse(Res.Attr(root, "versionCode"), out int code))
-                VersionCode = code;
+            Package = (string)root.Attribute("package");
+            VersionName = Res.Attr(root, "versionName");
+            int.TryParse(Res.Attr(root, "versionCode"), out VersionCode);
         }
     }
 }

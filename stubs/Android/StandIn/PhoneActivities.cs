@@ -2,7 +2,6 @@
 // registered for an action), finishing them, delivering results, and sending broadcasts to receivers.
 using System;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 
@@ -101,8 +100,7 @@ namespace StandIn
                 activity.DeliverResult(requestCode, code, data);
         }
 
-        /// <summary>Delivers the intent on the main thread to registered receivers whose filter has its action, and to
-        /// [BroadcastReceiver] classes with a matching [IntentFilter].</summary>
+        /// <summary>Delivers the intent on the main thread to registered receivers whose filter has its action.</summary>
         internal void SendBroadcast(Intent intent)
         {
             (BroadcastReceiver Receiver, IntentFilter Filter, Context Context)[] targets;
@@ -110,17 +108,6 @@ namespace StandIn
                 targets = Receivers.Where(r => r.Filter.HasAction(intent.Action)).ToArray();
             foreach (var target in targets)
                 Loop.Enqueue(() => target.Receiver.OnReceive(target.Context, intent));
-            foreach (var type in App.GetTypes())
-            {
-                if (!typeof(BroadcastReceiver).IsAssignableFrom(type) || type.IsAbstract)
-                    continue;
-                if (type.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions != null && f.Actions.Contains(intent.Action)))
-                {
-                    if (targets.Any(t => t.Receiver.GetType() == type))
-                        continue;
-                    Loop.Enqueue(() => ((BroadcastReceiver)Activator.CreateInstance(type, true)).OnReceive(Application, intent));
-                }
-            }
         }
     }
 }

@@ -36,8 +36,6 @@ namespace AndroidSwipeLayout
         {
         }
 
-        public Status GetOpenStatus() => status;
-
         public void Open()
         {
             if (status == Status.Open)
