@@ -45,23 +45,11 @@ namespace Android.Content
             ComponentType = type;
         }
 
-        public Intent(Intent other)
-        {
-            Action = other.Action;
-            Data = other.Data;
-            Type = other.Type;
-            ComponentType = other.ComponentType;
-            Flags = other.Flags;
-            extras.PutAll(other.extras);
-            categories.AddRange(other.categories);
-        }
-
         /// <summary>The activity class the intent names (null for an implicit intent).</summary>
         public Type ComponentType { get; set; }
 
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public string Type { get; set; }
         public ActivityFlags Flags { get; set; }
         public ICollection<string> Categories => categories;
 

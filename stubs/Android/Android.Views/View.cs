@@ -208,18 +208,6 @@ namespace Android.Views
 
         public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => HapticFeedbackEnabled;
 
-        public bool Post(Action action)
-        {
-            Phone.Require().Loop.Enqueue(action);
-            return true;
-        }
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            Phone.Require().Loop.EnqueueDelayed(action, delayMillis);
-            return true;
-        }
-
         public virtual void Invalidate()
         {
         }

@@ -1,6 +1,5 @@
 // Stand-in for Android.Widget.TextView, EditText and Button (Mono.Android): text (literal or @string), hint,
 // text size, input type and input filters; typing goes through the filters as on a device.
-using System.Collections.Generic;
 using System.Globalization;
 using Android.Content;
 using Android.Text;

@@ -2,7 +2,6 @@
 // (OnCreatePreferences), shows the preference list, and opens the dialog of a tapped list or text preference,
 // storing the answer.
 using System;
-using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;

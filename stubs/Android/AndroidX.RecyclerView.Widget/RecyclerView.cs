@@ -22,7 +22,6 @@ namespace AndroidX.RecyclerView.Widget
         Adapter adapter;
         LayoutManager layoutManager;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
-        readonly List<ItemDecoration> decorations = new List<ItemDecoration>();
         bool layoutPending;
 
         public RecyclerView(Context context) : base(context)
@@ -60,7 +59,9 @@ namespace AndroidX.RecyclerView.Widget
 
         public LayoutManager GetLayoutManager() => layoutManager;
 
-        public void AddItemDecoration(ItemDecoration decor) => decorations.Add(decor);
+        public void AddItemDecoration(ItemDecoration decor)
+        {
+        }
 
         public void ScrollToPosition(int position)
         {

@@ -1,7 +1,6 @@
 // Stand-in for Google.Android.Material.Navigation.NavigationView (Material): the drawer's menu (app:menu, with
 // sub-menus) and header (app:headerLayout); choosing an item raises NavigationItemSelected.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Util;
 using Android.Views;
@@ -14,7 +13,6 @@ namespace Google.Android.Material.Navigation
     public partial class NavigationView : FrameLayout
     {
         readonly MenuImpl menu = new MenuImpl();
-        readonly List<View> headers = new List<View>();
 
         public NavigationView(Context context) : base(context)
         {
@@ -43,7 +41,6 @@ namespace Google.Android.Material.Navigation
 
         public void AddHeaderView(View view)
         {
-            headers.Add(view);
             AddView(view);
         }
 

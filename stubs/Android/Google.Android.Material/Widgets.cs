@@ -1,4 +1,4 @@
-// Stand-in for Google Material widgets (Material): FloatingActionButton, TabLayout (mirrors a ViewPager's pages)
+// Stand-in for Google Material widgets (Material): FloatingActionButton, TabLayout
 // and Snackbar (Show prints "[toast] text").
 using System;
 using Android.Content;
@@ -31,8 +31,6 @@ namespace Google.Android.Material.Tabs
     [global::Android.Runtime.Register("com.google.android.material.tabs.TabLayout")]
     public partial class TabLayout : HorizontalScrollView
     {
-        AndroidX.ViewPager.Widget.ViewPager pager;
-
         public TabLayout(Context context) : base(context)
         {
         }
@@ -41,11 +39,8 @@ namespace Google.Android.Material.Tabs
         {
         }
 
-        public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager) => SetupWithViewPager(viewPager, true);
-
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager, bool autoRefresh)
         {
-            pager = viewPager;
         }
     }
 }

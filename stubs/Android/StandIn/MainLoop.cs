@@ -13,7 +13,6 @@ namespace StandIn
         readonly Action<Exception> onError;
         bool running = true;
         bool busy;
-        int delayed;
 
         public MainLoop(Action<Exception> onError)
         {
@@ -24,13 +23,13 @@ namespace StandIn
 
         public bool IsMainThread => Thread.CurrentThread == thread;
 
-        /// <summary>True when nothing is queued, running, or waiting on a short delay.</summary>
+        /// <summary>True when nothing is queued or running.</summary>
         public bool IsIdle
         {
             get
             {
                 lock (gate)
-                    return queue.Count == 0 && !busy && delayed == 0;
+                    return queue.Count == 0 && !busy;
             }
         }
 
@@ -43,31 +42,6 @@ namespace StandIn
                 queue.Enqueue(action);
                 Monitor.PulseAll(gate);
             }
-        }
-
-        public void EnqueueDelayed(Action action, long delayMs)
-        {
-            if (delayMs <= 0)
-            {
-                Enqueue(action);
-                return;
-            }
-            lock (gate)
-                delayed++;
-            Timer timer = null;
-            timer = new Timer(_ =>
-            {
-                timer.Dispose();
-                lock (gate)
-                {
-                    delayed--;
-                    if (running)
-                    {
-                        queue.Enqueue(action);
-                        Monitor.PulseAll(gate);
-                    }
-                }
-            }, null, delayMs, Timeout.Infinite);
         }
 
         /// <summary>Runs the action on the main thread and waits for it; exceptions are reported, not thrown.</summary>
