@@ -78,6 +78,20 @@ namespace Warehouse.Tests
         }
 
         [Fact]
+        public void Tables_RefreshReloadsTheLocalQualities()
+        {
+            using (var device = new Device(null, Rows.Lookups))
+            {
+                var local = (SqlliteHelper)Helper.dbHelper;
+                Assert.Equal(new[] { "000" }, local.Qualities.Select(q => q.CODE));
+                device.Query(db => db.Insert(new Qualities { OID = Guid.NewGuid(), CODE = "401", DESCRIPTION = "Μετάξι", Sort = 1 }));
+
+                local.RefreshTable("Qualities");
+                Assert.Equal(new[] { "000", "401" }, local.Qualities.Select(q => q.CODE));
+            }
+        }
+
+        [Fact]
         public void ServerHelper_LooksUpAndSavesCarpetsAndLookups()
         {
             Server.Reset();

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
 using Warehouse.Fragments;
+using Warehouse.Library.Data.Tables;
 using Xunit;
 
 namespace Warehouse.Tests
@@ -21,6 +24,8 @@ namespace Warehouse.Tests
                 Assert.Contains("basics_code:", screen);
                 Assert.Contains("9998: Συγχρονισμός", screen);
                 Assert.True(File.Exists(device.DatabasePath));
+                // The first start stores each lookup table's default row, the season's too.
+                Assert.Equal(new[] { Guid.Empty }, device.Query(db => db.Table<Seazons>().Select(s => s.OID).ToArray()));
             }
         }
 

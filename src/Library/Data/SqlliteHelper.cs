@@ -119,25 +119,28 @@ namespace Warehouse.Library.Data
                         // today-range filters below compare these values directly, so this setting
                         // must stay the same for files already on the device.
                         _db = new SQLiteConnection(databasePath, storeDateTimeAsTicks: true);
-                        // This flag is set only on a successful open. ResetConnection clears it.
+                        // This flag is set only on a successful open. ResetConnection and Close clear it.
                         _IsConnectionValid = true;
                     }
                     catch (Exception ex)
                     {
-                        // When opening fails, the user gets a sound and a dialog instead of an
-                        // exception, and the getter returns null. Callers then fail on their first
-                        // table call.
+                        // When opening fails, the user gets a sound and a dialog on the current
+                        // activity's UI thread, and the error goes on to the caller.
                         var notification = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
                         var r = RingtoneManager.GetRingtone(Android.App.Application.Context, notification);
                         r.Play();
 
-                        var builder = new Android.App.AlertDialog.Builder(Android.App.Application.Context);
-                        builder.SetNegativeButton("Ok", (s, e) => { return; });
-                        Android.App.AlertDialog alert = builder.Create();
-                        alert.SetTitle("Failure");
-                        alert.SetMessage(ex.Message);
-                        alert.Show();
-
+                        var activity = Xamarin.Essentials.Platform.CurrentActivity;
+                        activity.RunOnUiThread(() =>
+                        {
+                            var builder = new Android.App.AlertDialog.Builder(activity);
+                            builder.SetNegativeButton("Ok", (s, e) => { return; });
+                            Android.App.AlertDialog alert = builder.Create();
+                            alert.SetTitle("Failure");
+                            alert.SetMessage(ex.Message);
+                            alert.Show();
+                        });
+                        throw;
                     }
                 }
 
@@ -470,11 +473,13 @@ namespace Warehouse.Library.Data
                     db.Insert(c);
                 }
 
-                if (Helper.Is_null(FindObject(ScanItemSource.Seazon, Guid.Empty)))
+                // The season lookup reads the cached list, whose in-memory default also has OID
+                // Guid.Empty, so the table is queried directly here.
+                if (object.Equals(db.Table<Seazons>().Where(s => s.OID == Guid.Empty).FirstOrDefault(), null))
                 {
                     Seazons s = new Seazons() { OID = Guid.Empty, CODE = "000", DESCRIPTION = "Αγνωστη", Sort = 0 };
                     db.Insert(s);
-                    // The season lookup reads the cached list: drop it so a second run finds this row.
+                    // Drop the cached list so it reloads with this row.
                     _Seazons = null;
                 }
 
@@ -548,6 +553,7 @@ namespace Warehouse.Library.Data
                 db.Table<Collaborators>().Delete(x => x.OID != Guid.Empty);
                 db.Table<Seazons>().Delete(x => x.OID != Guid.Empty);
                 db.Table<Categories>().Delete(x => x.OID != Guid.Empty);
+                db.Table<Qualities>().Delete(x => x.OID != Guid.Empty);
                 db.Table<Colors>().Delete(x => x.OID != Guid.Empty);
                 db.Table<Sizes>().Delete(x => x.OID != Guid.Empty);
                 db.Table<Shelves>().Delete(x => x.OID != Guid.Empty);
@@ -781,8 +787,7 @@ namespace Warehouse.Library.Data
         /// <param name="TableName">Ο πίνακας</param>
         public void RefreshTable(string TableName)
         {
-            // Names must match exactly, including case. Unknown names, and the Qualities table,
-            // leave their caches as they are.
+            // Names must match exactly, including case. Unknown names leave the caches as they are.
             switch (TableName)
             {
                 case "Seazons":
@@ -790,6 +795,9 @@ namespace Warehouse.Library.Data
                     break;
                 case "Categories":
                     _Categories = null;
+                    break;
+                case "Qualities":
+                    _Qualities = null;
                     break;
                 case "Colors":
                     _Colors = null;
@@ -816,13 +824,14 @@ namespace Warehouse.Library.Data
         /// </summary>
         public void ResetConnection()
         {
-            // The Collaborators, Qualities and Services caches are kept across a reset, so they
-            // still show data loaded from the previous connection.
+            _Collaborators = null;
             _Seazons = null;
             _Categories = null;
+            _Qualities = null;
             _Colors = null;
             _Sizes = null;
             _Shelves = null;
+            _Services = null;
 
             if (!object.Equals(_db, null))
             {
@@ -849,9 +858,12 @@ namespace Warehouse.Library.Data
         /// </summary>
         public void Dispose()
         {
-            // Accessing db here reopens the connection if it was already closed, and _db keeps the
-            // disposed object.
-            db.Dispose();
+            // An already closed connection is left as it is; a disposed one is not kept.
+            if (!object.Equals(_db, null))
+            {
+                _db.Dispose();
+                _db = null;
+            }
         } // Dispose
          
         /// <summary>
@@ -871,9 +883,8 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public int CheckedInPieces()
         {
-            // The day range runs from 00:00:00 to 23:59:59. A time in the last second, such as
-            // 23:59:59.5, falls outside it.
-            return Carpets.Where(c => c.CheckIn >= DateTime.Today && c.CheckIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).Count();
+            // The day range runs from 00:00:00 up to, not including, the next midnight.
+            return Carpets.Where(c => c.CheckIn >= DateTime.Today && c.CheckIn < DateTime.Today.AddDays(1)).Count();
         } // CheckedInPieces
 
         /// <summary>
@@ -882,7 +893,7 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public int CheckedOutPieces()
         {
-            return Carpets.Where(c => c.CheckOut >= DateTime.Today && c.CheckOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).Count();
+            return Carpets.Where(c => c.CheckOut >= DateTime.Today && c.CheckOut < DateTime.Today.AddDays(1)).Count();
         }// CheckedOutPieces
 
         /// <summary>
@@ -891,7 +902,7 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public  int RepairOutPieces()
         {
-            return Carpets.Where(c => c.RepairOut >= DateTime.Today && c.RepairOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).Count();
+            return Carpets.Where(c => c.RepairOut >= DateTime.Today && c.RepairOut < DateTime.Today.AddDays(1)).Count();
         } // RepairOutPieces                             
 
         /// <summary>
@@ -900,7 +911,7 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public int RepairInPieces()
         {
-            return Carpets.Where(c => c.RepairIn >= DateTime.Today && c.RepairIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).Count();
+            return Carpets.Where(c => c.RepairIn >= DateTime.Today && c.RepairIn < DateTime.Today.AddDays(1)).Count();
         } // RepairInPieces
 
         /// <summary>
@@ -921,7 +932,7 @@ namespace Warehouse.Library.Data
         public List<ScannedCarpets> PackedToday()
         {
             // Packed is filtered by today's date but sorted by Placed.
-            return Carpets.Where(c => c.Packed >= DateTime.Today && c.Packed <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.Placed).ToList();
+            return Carpets.Where(c => c.Packed >= DateTime.Today && c.Packed < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.Placed).ToList();
         } // PackedToday
              
         /// <summary>
@@ -935,25 +946,25 @@ namespace Warehouse.Library.Data
             switch (Column)
             {
                 case "CheckIn":
-                    return Carpets.Where(c => c.CheckIn >= DateTime.Today && c.CheckIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.CheckIn).ToList();
+                    return Carpets.Where(c => c.CheckIn >= DateTime.Today && c.CheckIn < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.CheckIn).ToList();
 
                 case "CheckOut":
-                    return Carpets.Where(c => c.CheckOut >= DateTime.Today && c.CheckOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.CheckOut).ToList();
+                    return Carpets.Where(c => c.CheckOut >= DateTime.Today && c.CheckOut < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.CheckOut).ToList();
 
                 case "RepairIn":
-                    return Carpets.Where(c => c.RepairIn >= DateTime.Today && c.RepairIn <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.RepairIn).ToList();
+                    return Carpets.Where(c => c.RepairIn >= DateTime.Today && c.RepairIn < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.RepairIn).ToList();
 
                 case "RepairOut":
-                    return Carpets.Where(c => c.RepairOut >= DateTime.Today && c.RepairOut <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.RepairOut).ToList();
+                    return Carpets.Where(c => c.RepairOut >= DateTime.Today && c.RepairOut < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.RepairOut).ToList();
 
                 case "Shaked":
-                    return Carpets.Where(c => c.Shaked >= DateTime.Today && c.Shaked <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.Shaked).ToList();
+                    return Carpets.Where(c => c.Shaked >= DateTime.Today && c.Shaked < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.Shaked).ToList();
 
                 case "Washed":
-                    return Carpets.Where(c => c.Washed >= DateTime.Today && c.Washed <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.Washed).ToList();
+                    return Carpets.Where(c => c.Washed >= DateTime.Today && c.Washed < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.Washed).ToList();
 
                 case "Spreaded":
-                    return Carpets.Where(c => c.Spreaded >= DateTime.Today && c.Spreaded <= DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59)).ToList().OrderByDescending(x => x.Spreaded).ToList();
+                    return Carpets.Where(c => c.Spreaded >= DateTime.Today && c.Spreaded < DateTime.Today.AddDays(1)).ToList().OrderByDescending(x => x.Spreaded).ToList();
 
                 default:
                     return new List<ScannedCarpets>();
@@ -979,8 +990,8 @@ namespace Warehouse.Library.Data
         {
             try
             {
-                // CreateDatabase runs on a worker thread. If opening fails, the dialog code in db
-                // then runs off the UI thread.
+                // CreateDatabase runs on a worker thread. If opening fails, db posts its dialog to
+                // the UI thread.
                 await Task.Run(() =>
                 {
                     CreateDatabase();
@@ -1003,11 +1014,14 @@ namespace Warehouse.Library.Data
             {
                 await Task.Run(() =>
                 {
-                    // Close always reopens the connection first if _db is null, and it leaves
-                    // _IsConnectionValid unchanged.
-                    db.Close();
-                    db.Dispose();
-                    _db = null;
+                    // An already closed connection is not reopened just to close it.
+                    if (!object.Equals(_db, null))
+                    {
+                        _db.Close();
+                        _db.Dispose();
+                        _db = null;
+                    }
+                    _IsConnectionValid = false;
                 }
                  );
             }
