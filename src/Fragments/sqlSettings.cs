@@ -36,7 +36,10 @@ namespace Warehouse.Fragments
 		public override void OnCreate(Bundle savedInstanceState)
 		{
 			base.OnCreate(savedInstanceState);
-			((dbSynch)Activity).mToolbar.Visibility = ViewStates.Visible;
+			if (Activity is dbSynch)
+			{
+				((dbSynch)Activity).mToolbar.Visibility = ViewStates.Visible;
+			}
 			HasOptionsMenu = true;
 		}
 

@@ -44,11 +44,16 @@ namespace Warehouse.Tests
         {
             using (var device = new Device(null, Rows.Lookups))
             {
-                device.Run("scan " + Rows.Carpet(1));
+                // A length scanned before any carpet is loaded has nothing to go into.
+                Assert.Contains("[speak] Η εγγραφή δεν τροποποιήθηκε !", device.Run("tap frm_length", "scan 250"));
+                // OK on the season list with no season checked keeps the season as it was.
+                Assert.DoesNotContain("[error]", device.Run("longtap basics_seazon", "button positive"));
+                device.Run("tap basics_code", "scan " + Rows.Carpet(1));
 
                 Assert.Contains("[speak] Δεν βρέθηκε η κατηγορία", device.Run("scan 999"));
                 Assert.Contains("[speak] Λανθασμένη μορφή barcode", device.Run("scan " + Rows.Carpet(2)));
                 Assert.Contains("[speak] Λανθασμένη διάσταση", device.Run("longtap frm_length", "type 20000", "button positive"));
+                Assert.Contains("[speak] Λανθασμένη διάσταση", device.Run("tap frm_length", "scan AB"));
                 Assert.Null(device.Query(db => db.Find<ScannedCarpets>(Rows.Carpet(1))));
             }
         }

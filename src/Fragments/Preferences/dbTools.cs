@@ -95,7 +95,7 @@ namespace Warehouse.Fragments.Preferences
             switch (preference.Key)
             {
                 case "UploadDatabase":
-                    // Started without awaiting, so failures inside BackupAsync are not seen here.
+                    // Started without awaiting; BackupAsync shows its own failures.
                     this.BackupAsync();
                     break;
 
@@ -152,9 +152,16 @@ namespace Warehouse.Fragments.Preferences
             // Nothing here copies the database there first, so it must already exist at that path.
             var path = System.IO.Path.Combine(Android.App.Application.Context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).ToString(), fname);
 
-            message.Attachments.Add(new Xamarin.Essentials.EmailAttachment(path));
+            try
+            {
+                message.Attachments.Add(new Xamarin.Essentials.EmailAttachment(path));
 
-            await Xamarin.Essentials.Email.ComposeAsync(message);
+                await Xamarin.Essentials.Email.ComposeAsync(message);
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Android.App.Application.Context, ex.Message, ToastLength.Short).Show();
+            }
         }
     }
 }

@@ -100,6 +100,11 @@ namespace Warehouse.Fragments.Tempates
                 // The checked position indexes the helper's cached list for that source, so the
                 // dialog must list items in the same order.
                 int position = dl.ListView.CheckedItemPosition;
+                // With nothing checked, OK keeps the value as it was.
+                if (position < 0)
+                {
+                    return;
+                }
                 // The placeholder " " is used only when the source matches no case, and it is
                 // never queried.
                 Library.Result result = new Library.Result(" ",BarcodeFormat.Code39);
@@ -124,6 +129,14 @@ namespace Warehouse.Fragments.Tempates
                         break;
                     case ScanItemSource.Shelf:
                         result = new Library.Result(Helper.dbHelper.Shelves[position].CODE, BarcodeFormat.Code39);
+                        QueryOtherCodes(result);
+                        break;
+                    case ScanItemSource.Seazon:
+                        result = new Library.Result(Helper.dbHelper.Seazons[position].CODE, BarcodeFormat.Code39);
+                        QueryOtherCodes(result);
+                        break;
+                    case ScanItemSource.Collaborator:
+                        result = new Library.Result(Helper.dbHelper.Collaborators[position].CODE, BarcodeFormat.Code39);
                         QueryOtherCodes(result);
                         break;
                     default:
@@ -411,8 +424,18 @@ namespace Warehouse.Fragments.Tempates
 
                     break;
                 case Library.FeatureType.Dimension:
+                    // With no carpet loaded the save below fails and says so, as for a list feature.
+                    if (Equals(property, null))
+                    {
+                        break;
+                    }
                     //Convert to meters
-                    decimal v = Convert.ToDecimal(result.Text);
+                    decimal v;
+                    if (!decimal.TryParse(result.Text, out v))
+                    {
+                        Library.Helper.ErrorMessage("", "Λανθασμένη διάσταση", false);
+                        return;
+                    }
                     switch (Unit)
                     {
                         case Library.DimensionIn.Milimeters:

@@ -209,6 +209,9 @@ namespace Warehouse.Fragments.Tempates
                 // The checked position is used as an index into the Collaborators and Seazons
                 // collections, so the dialog list must show the rows in that same order.
                 var i = dialog.ListView.CheckedItemPosition;
+                // With nothing checked, OK keeps the selection as it was.
+                if (i < 0)
+                    return;
                 var tag = new Result(" ", BarcodeFormat.Code39);
 
                 switch (role.Source)
@@ -464,9 +467,7 @@ namespace Warehouse.Fragments.Tempates
                 }
                 catch (Exception ex)
                 {
-                    // This toast is built but Show is never called, so only the tone reaches the
-                    // user.
-                    Toast.MakeText(Activity, ex.Message, ToastLength.Short);
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Short).Show();
                     Helper.PlaySound(Tone.SupError);
                     return;
                 }
@@ -499,7 +500,7 @@ namespace Warehouse.Fragments.Tempates
                 }
                 catch (Exception ex)
                 {
-                    Toast.MakeText(Activity, ex.Message, ToastLength.Short);
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Short).Show();
                     Helper.PlaySound(Tone.SupError);
                     return;
                 }
