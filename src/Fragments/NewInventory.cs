@@ -84,8 +84,8 @@ namespace Warehouse.Fragments
             lm = new LinearLayoutManager(Activity);
             rv.SetLayoutManager(lm);
             refresher = view.FindViewById<SwipeRefreshLayout>(Resource.Id.activity_main_swipe_refresh_layout);
-            refresher.SetColorSchemeColors(Resource.Color.colorPrimary, Resource.Color.colorPrimaryDark,
-                Resource.Color.colorAccent, Resource.Color.appbar_padding_top);
+            refresher.SetColorSchemeColors(Resources.GetColor(Resource.Color.colorPrimary), Resources.GetColor(Resource.Color.colorPrimaryDark),
+                Resources.GetColor(Resource.Color.colorAccent), Resources.GetColor(Resource.Color.appbar_padding_top));
             refresher.SetDistanceToTriggerSync(100);
             refresher.Refreshing = false;
             refresher.Refresh += HandleRefresh;
@@ -212,7 +212,8 @@ namespace Warehouse.Fragments
                         // Each carpet is saved separately; a failure only increments the error
                         // count, so the remaining carpets are still cleared.
                         c.Shelf = Guid.Empty;
-                        Helper.dbHelper.InsertOrUpdateCarpet(c);
+                        if (!Helper.dbHelper.InsertOrUpdateCarpet(c))
+                            errors++;
                     }
                     catch (Exception)
                     {
@@ -352,7 +353,8 @@ namespace Warehouse.Fragments
                  Record.Shelf = new Guid();
                  // Placed is set to the time of the undo, not left at the original placement time.
                  Record.Placed = DateTime.Now;
-                 Helper.dbHelper.InsertOrUpdateCarpet(Record);
+                 if (!Helper.dbHelper.InsertOrUpdateCarpet(Record))
+                     Helper.ErrorMessage("Αποθήκευση μεταβολών", "Η εγγραφή δεν τροποποιήθηκε", false);
                  Pieces.Description.Text = Helper.dbHelper.ShelfPieces(CurrentShelf).ToString();
                  da.SetData(Helper.dbHelper.ItemsOnShelf(CurrentShelf));
 

@@ -99,7 +99,7 @@ namespace Warehouse.Fragments
                 printer.SetShowAsAction(ShowAsAction.Always);
             }
 
-            var calendar = menu.Add(0, 9997, 0, Resource.String.SYNC);
+            var calendar = menu.Add(0, 9997, 0, Resource.String.DailyProduction);
             calendar.SetIcon(Resource.Mipmap.ic_view_agenda_white_24dp);
             calendar.SetShowAsAction(ShowAsAction.Always);
         }
@@ -168,20 +168,20 @@ namespace Warehouse.Fragments
             Helper.ErrorMessage("Εκτύπωση ετικέτας", "Παρακαλώ περιμένετε");
 
             // OpenPrinterService takes and releases the semaphore itself, so it must finish before
-            // the WaitAsync below. Otherwise the single slot would deadlock.
-            _printer = await OpenPrinterService(_connectionInfo) as MPosControllerLabelPrinter;
+            // the WaitAsync below. Otherwise the single slot would deadlock. The printer is a local,
+            // so a second print started before this one ends opens, uses and closes its own.
+            MPosControllerLabelPrinter _printer = await OpenPrinterService(_connectionInfo) as MPosControllerLabelPrinter;
 
             if (_printer == null)
                 return;
 
+            // Taken before the try, so the finally block releases only a slot this job holds.
+            await _printSemaphore.WaitAsync();
             try
             {
                 ScannedCarpets current = CurrentItem;
                 List<string> labels = Helper.dbHelper.Label(current.OID);
 
-                // Anything thrown above this point still runs the finally block, which calls
-                // Release without a matching wait.
-                await _printSemaphore.WaitAsync();
                 await _printer.setTransaction(1);
                 // Code page 737 is set on both the device and the SDK text encoder, so Greek label
                 // text is sent and rendered with the same table.
@@ -194,11 +194,12 @@ namespace Warehouse.Fragments
                     await _printer.setMargin(0, 0);
                     await _printer.setOrientation('T');
                     
+                    int position = 0;
                     foreach (string command in commands)
                     {
-                        // IndexOf finds the first equal string. A later field with the same text
-                        // as the first field is skipped as well.
-                        if (!commands.ToList().IndexOf(command).Equals(0))
+                        // The first field is skipped by its position, so a later field with the
+                        // same text as the first one is still drawn.
+                        if (position++ > 0)
                         {
                             string[] elements = command.Split(':');
                             // A type that is not numeric, or a field with too few ':' parts,

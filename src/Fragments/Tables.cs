@@ -56,10 +56,10 @@ namespace Warehouse.Fragments
             rv.SetAdapter(da);
             refresher = c.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
             refresher.SetColorSchemeColors(
-                Android.Resource.Color.HoloBlueLight,
-                Android.Resource.Color.HoloGreenLight,
-                Android.Resource.Color.HoloOrangeLight,
-                Android.Resource.Color.HoloRedLight);
+                Resources.GetColor(Android.Resource.Color.HoloBlueLight),
+                Resources.GetColor(Android.Resource.Color.HoloGreenLight),
+                Resources.GetColor(Android.Resource.Color.HoloOrangeLight),
+                Resources.GetColor(Android.Resource.Color.HoloRedLight));
             refresher.SetDistanceToTriggerSync(100);
             refresher.SetSize(180);
             refresher.Refreshing = false;
@@ -128,8 +128,9 @@ namespace Warehouse.Fragments
                     {
 
                         // FindViewByPosition returns a view only for rows currently laid out, so a
-                        // table whose row is scrolled off screen has no view to look up here.
-                        TextView risk = rv.GetLayoutManager().FindViewByPosition(da.Data.IndexOf(s)).FindViewById<TextView>(Resource.Id.tv_item_risk_icon);
+                        // table whose row is scrolled off screen has no view here: its rows are
+                        // still copied, and its row count shows them once the row is bound.
+                        TextView risk = rv.GetLayoutManager().FindViewByPosition(da.Data.IndexOf(s))?.FindViewById<TextView>(Resource.Id.tv_item_risk_icon);
                         AndroidX.Core.Widget.ContentLoadingProgressBar img = View.FindViewById<AndroidX.Core.Widget.ContentLoadingProgressBar>(Resource.Id.progressBar);
                         img.Show();
                         // The table name is put straight into the SQL text; only names from the
@@ -155,7 +156,8 @@ namespace Warehouse.Fragments
                                 // Reloads the cached list so the count shown reflects the inserts
                                 // just made.
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Categories.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Categories.Count.ToString();
 
                                 break;
                             case "Colors":
@@ -167,7 +169,8 @@ namespace Warehouse.Fragments
                                     }
                                 }
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Colors.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Colors.Count.ToString();
 
                                 break;
 
@@ -180,7 +183,8 @@ namespace Warehouse.Fragments
                                     }
                                 }
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Sizes.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Sizes.Count.ToString();
 
                                 break;
                             case "Shelves":
@@ -192,7 +196,8 @@ namespace Warehouse.Fragments
                                     }
                                 }
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Shelves.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Shelves.Count.ToString();
 
                                 break;
 
@@ -205,7 +210,8 @@ namespace Warehouse.Fragments
                                     }
                                 }
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Services.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Services.Count.ToString();
 
                                 break;
                             case "Collaborators":
@@ -217,7 +223,8 @@ namespace Warehouse.Fragments
                                     }
                                 }
                                 LocalHelper.RefreshTable(s);
-                                risk.Text = LocalHelper.Collaborators.Count.ToString();
+                                if (risk != null)
+                                    risk.Text = LocalHelper.Collaborators.Count.ToString();
 
                                 break;
                         }

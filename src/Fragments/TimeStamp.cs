@@ -80,10 +80,10 @@ namespace Warehouse.Fragments
             rv.SetAdapter(da);
             refresher = c.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
             refresher.SetColorSchemeColors(
-                Resource.Color.accent_material_dark,
-                Resource.Color.colorPrimaryDarkk,
-                Resource.Color.colorAccent,
-                Resource.Color.colorPrimary);
+                Resources.GetColor(Resource.Color.accent_material_dark),
+                Resources.GetColor(Resource.Color.colorPrimaryDarkk),
+                Resources.GetColor(Resource.Color.colorAccent),
+                Resources.GetColor(Resource.Color.colorPrimary));
             refresher.SetDistanceToTriggerSync(100);
             refresher.Refreshing = false;
             refresher.Refresh += HandleRefresh;
@@ -270,7 +270,7 @@ namespace Warehouse.Fragments
                 var alert = (AlertDialog)s;
                 int position = alert.ListView.CheckedItemPosition;
                 CurrentJob = items[position];
-               alert.Hide();
+               alert.Dismiss();
             };
             // -1 leaves no row checked when the current title is not found.
             int selected = -1;
@@ -446,9 +446,12 @@ namespace Warehouse.Fragments
             }
             if (!Object.Equals(CurrentItem, null))
             {
-                // The lookup uses the raw scan text, not the cleaned number, so a code still
-                // holding line breaks or asterisks may not be found.
-                itemData = Helper.dbHelper.FindObject(ScanItemSource.Category, result.Text);
+                // The lookup uses the same cleaned text as the number check, so a code still
+                // holding line breaks or asterisks is found.
+                itemData = Helper.dbHelper.FindObject(ScanItemSource.Category, result.Text.
+                    Replace("\r", "").
+                    Replace("\n", "").
+                    Replace("*", ""));
                 if (Object.Equals(itemData, null))
                 {
                     Helper.ErrorMessage("Αναζήτηση κατηγορίας", "Δεν βρέθηκε η κατηγορία", false);

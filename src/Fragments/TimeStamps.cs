@@ -39,7 +39,7 @@ namespace Warehouse.Fragments
 			rv.SetAdapter(da);
 
 			refresher = view.FindViewById<SwipeRefreshLayout>(Resource.Id.refresh_layout);
-			refresher.SetColorSchemeColors(Resource.Color.md_red_500, Resource.Color.md_orange_500, Resource.Color.xam_dark_blue, Resource.Color.xam_purple);
+			refresher.SetColorSchemeColors(Resources.GetColor(Resource.Color.md_red_500), Resources.GetColor(Resource.Color.md_orange_500), Resources.GetColor(Resource.Color.xam_dark_blue), Resources.GetColor(Resource.Color.xam_purple));
 			refresher.SetDistanceToTriggerSync(100);
 			refresher.Refreshing = false;
 			// Subscribed once per view creation, so a recreated view adds a handler to the new

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using SQLite;
 using Warehouse.Library.Data.Tables;
 using Xunit;
 
@@ -84,6 +85,14 @@ namespace Warehouse.Tests
 
                 device.Run("longtap recyclerView1 0", "button positive");
                 Assert.Equal(1, device.Query(db => db.Table<ScannedCarpets>().Where(c => c.Shelf == Rows.Shelf).Count()));
+
+                // While another connection holds the database for writing, the carpet cannot be saved.
+                using (var writer = new SQLiteConnection(device.DatabasePath))
+                {
+                    writer.Execute("begin immediate");
+                    Assert.Contains("[toast] Ο καθαρισμός της θέσης ολοκληρώθηκε με 1 σφάλματα.", device.Run("menu 9996"));
+                    writer.Execute("rollback");
+                }
 
                 device.Run("menu 9996");
                 Assert.Equal(0, device.Query(db => db.Table<ScannedCarpets>().Where(c => c.Shelf == Rows.Shelf).Count()));

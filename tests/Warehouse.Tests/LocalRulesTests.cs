@@ -126,5 +126,16 @@ namespace Warehouse.Tests
                 Assert.Equal(DateTime.Today, saved.CheckIn.Date);
             }
         }
+
+        [Fact]
+        public void Intake_FindsACategoryScannedWithCode39Stars()
+        {
+            using (var device = new Device("<boolean name=\"CategoryOnTimestamp\" value=\"true\" />", Rows.Lookups))
+            {
+                device.Run("drawer 2", "scan " + Rows.Carpet(1), "sunmi *101*");
+
+                Assert.Equal(Rows.Category, device.Query(db => db.Find<ScannedCarpets>(Rows.Carpet(1))).Category);
+            }
+        }
     }
 }
