@@ -77,6 +77,9 @@ namespace Warehouse.Tests
                 Assert.Equal(Rows.Carpet(1).ToString(), longCode.FullID);
 
                 Assert.Equal(BarcodeFormat.Unknown, new ReadThread.StreamReadEventArgs(root, "12345678901\r\n").Format);
+
+                // Nine characters with letters are no short code: the code field asks for a number.
+                Assert.Contains("[speak] Ο κωδικός είδους πρέπει να είναι αριθμός !", device.Run("scan AB1234567"));
             }
         }
 

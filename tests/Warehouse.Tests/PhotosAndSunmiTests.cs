@@ -31,6 +31,10 @@ namespace Warehouse.Tests
                 Assert.Contains("viewpager: (no pages)", second);
                 Assert.Contains("(page 0 of 1)", device.Run("tap fab"));
                 Assert.Single(Pictures(device, Rows.Carpet(2)));
+
+                // A 13-digit carpet whose number starts with carpet 2's: each shows its own photo only.
+                device.Run("tap basics_code", "scan F" + Rows.Carpet(2) + "0", "tap fab");
+                Assert.Contains("(page 0 of 1)", device.Run("tap basics_code", "scan " + Rows.Carpet(2)));
             }
         }
 
@@ -48,6 +52,21 @@ namespace Warehouse.Tests
                 Assert.Contains("PiecesCount: 1", device.Run("drawer 2", "sunmi " + Rows.Carpet(3)));
 
                 Assert.DoesNotContain(device.Run("drawer 3", "sunmi " + Rows.Carpet(4)).Split('\n'), l => l.StartsWith("["));
+            }
+        }
+
+        [Fact]
+        public void Sunmi_InvoiceAndShortItemNumbersReachTheDeliveryNote()
+        {
+            string prefs = "<boolean name=\"DocuNumbers\" value=\"true\" /><string name=\"barcode\">2</string>";
+            using (var device = new Device(prefs, Rows.Lookups))
+            {
+                device.Run("drawer 2", "sunmi " + Rows.Carpet(1), "sunmi 123456789");
+                Assert.Equal(123456789, device.Query(db => db.Find<ScannedCarpets>(Rows.Carpet(1)).DocuIn));
+
+                // With EAN-13 as the item format, a 7-digit code is kept whole.
+                device.Run("tap docuInView", "sunmi 1234567");
+                Assert.Equal(1234567, device.Query(db => db.Find<ScannedCarpets>(Rows.Carpet(1)).DocuIn));
             }
         }
 

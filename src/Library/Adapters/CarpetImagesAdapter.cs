@@ -117,16 +117,15 @@ namespace Warehouse.Library.Adapters
         }
 
         /// <summary>
-        /// Files are every file in DCIM/Carpets whose name starts with the carpet OID. A prefix
-        /// match also catches OIDs that begin with the same digits. The folder is rescanned on
-        /// every access.
+        /// Files are every file in DCIM/Carpets whose name starts with the carpet OID and the "_"
+        /// that follows it in a photo's name. The folder is rescanned on every access.
         /// </summary>
         public string[] Files
         {
             get
             {
                 if (!Equals(_dir.ListFiles(), null))
-                    return _dir.ListFiles().Cast<Java.IO.File>().Where(i => i.Name.StartsWith(oid.ToString()))
+                    return _dir.ListFiles().Cast<Java.IO.File>().Where(i => i.Name.StartsWith(oid.ToString() + "_"))
                                                       .Select(i => i.AbsolutePath).ToArray();
                 else
                     return null;

@@ -79,11 +79,11 @@ namespace Warehouse.Library.Adapters
 
             (viewHolder as DocWithItemsAdapterViewHolder).OID.Text = items[position].OID.ToString();
             // Each lookup searches the whole table for every bind. A missing or empty Guid makes
-            // FirstOrDefault return null, and reading CODE then throws.
-            vh.Shelf.Text = Helper.dbHelper.Shelves.Where(s => s.OID == items[position].Shelf).FirstOrDefault().CODE;
-            vh.Category.Text = Helper.dbHelper.Categories.Where(s => s.OID == items[position].Category).FirstOrDefault().DESCRIPTION;
-            vh.Color.Text = Helper.dbHelper.Colors.Where(s => s.OID == items[position].Color).FirstOrDefault().DESCRIPTION;
-            vh.Size.Text = Helper.dbHelper.Sizes.Where(s => s.OID == items[position].Size).FirstOrDefault().DESCRIPTION;
+            // FirstOrDefault return null, and the field is then left empty.
+            vh.Shelf.Text = Helper.dbHelper.Shelves.Where(s => s.OID == items[position].Shelf).FirstOrDefault()?.CODE;
+            vh.Category.Text = Helper.dbHelper.Categories.Where(s => s.OID == items[position].Category).FirstOrDefault()?.DESCRIPTION;
+            vh.Color.Text = Helper.dbHelper.Colors.Where(s => s.OID == items[position].Color).FirstOrDefault()?.DESCRIPTION;
+            vh.Size.Text = Helper.dbHelper.Sizes.Where(s => s.OID == items[position].Size).FirstOrDefault()?.DESCRIPTION;
             vh.Length.Text = items[position].LengthToMeters;
             vh.Width.Text = items[position].WidthToMeters;
         }

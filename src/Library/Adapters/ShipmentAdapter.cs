@@ -125,17 +125,18 @@ namespace Warehouse.Library.Adapters
             viewHolder.ButtonDelete.Click += (sender, e) =>
             {
                 // AdapterPosition is read at click time, so the row's current index is used after
-                // earlier removals.
-                ScannedCarpets ch = dataset[viewHolder.AdapterPosition];
+                // earlier removals. It is kept, as it is no longer valid once the row is removed.
+                int position = viewHolder.AdapterPosition;
+                ScannedCarpets ch = dataset[position];
                 if (Helper.dbHelper.ExportNow(ch.OID, ch.Shelf))
                 {
                     // The swipe layout is dropped from the manager's open set before the row is
                     // removed, so a recycled view does not reopen.
                     MItemManager.RemoveShownLayouts(viewHolder.SwipeLayout);
-                    dataset.RemoveAt(viewHolder.AdapterPosition);
-                    NotifyItemRemoved(viewHolder.AdapterPosition);
+                    dataset.RemoveAt(position);
+                    NotifyItemRemoved(position);
                     // Later rows are rebound so their position numbers shift down by one.
-                    NotifyItemRangeChanged(viewHolder.AdapterPosition, dataset.Count);
+                    NotifyItemRangeChanged(position, dataset.Count);
                     MItemManager.CloseAllItems();
                     Toast.MakeText(viewHolder.ButtonDelete.Context, "Deleted " + viewHolder.TextViewData.Text + "!", ToastLength.Short).Show();
                 }

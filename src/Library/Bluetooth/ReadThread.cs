@@ -46,13 +46,15 @@ namespace Warehouse.Library.Bluetooth
         {
             base.Run();
             // Each Read returns whatever has arrived, up to 1024 bytes. A scan delivered across
-            // several reads raises several events.
+            // several reads raises several events. Zero bytes means the stream has ended.
             byte[] data = new byte[1024];
             while (true)
             {
                 try
                 {
                     int length = input.Read(data, 0, data.Length);
+                    if (length == 0)
+                        break;
                     string value = Encoding.UTF8.GetString(data, 0, length);
                     // Single-letter chunks are dropped here. The event args constructor repeats
                     // the same check.
@@ -62,9 +64,10 @@ namespace Warehouse.Library.Bluetooth
                     OnStreamRead(new StreamReadEventArgs(Parent, value));
 
                 }
-                catch (Java.IO.IOException e)
+                catch (System.Exception e) when (e is Java.IO.IOException || e is System.IO.IOException)
                 {
-                    // Only Java.IO.IOException ends the loop. Any other exception escapes Run.
+                    // An IO exception ends the loop, whether Java's or the managed one the stream
+                    // wrapper throws for it. Any other exception escapes Run.
                     System.Console.WriteLine(string.Format("ΣΦΑΛΜΑ :{0}", e.Message));
                     break;
                 }
@@ -278,11 +281,13 @@ namespace Warehouse.Library.Bluetooth
                                     FullID = GeneralHelper.BuildCode(seaz, coll, seq).ToString();
                                     break;
                                 case BarcodeFormat.Code128:
-                                    // CleanData must be digits, or Convert.ToInt32 throws
-                                    // FormatException. For 7 characters, "1234567" gives the
+                                    // Only digits are converted; with any other character FullID
+                                    // stays null. For 7 characters, "1234567" gives the
                                     // current year + "012" + "34567". For 9 characters,
                                     // "123456789" gives "201203456789". For 10 characters, FullID
                                     // stays null.
+                                    if (!Regex.IsMatch(CleanData, "^[0-9]+$"))
+                                        break;
                                     if (CleanData.Length == 7)
                                         FullID = string.Format("{0:0000}{1:000}{2:00000}", DateTime.Today.Year, Convert.ToInt32(CleanData.Substring(0, 2)), Convert.ToInt32(CleanData.Substring(2, 5)));
                                     else
@@ -291,13 +296,18 @@ namespace Warehouse.Library.Bluetooth
                                     break;
                                 case BarcodeFormat.Ean8:
                                     // Reached only for 7 or 8 characters when Settings.barcode
-                                    // maps to Ean8. "1234567" gives "201200034567".
+                                    // maps to Ean8. "1234567" gives "201200034567". With any
+                                    // character other than a digit FullID stays null.
+                                    if (!Regex.IsMatch(CleanData, "^[0-9]+$"))
+                                        break;
                                     FullID = string.Format("20{0:00}{1:000}{2:00000}", Convert.ToInt32(CleanData.Substring(0, 2)), 0, Convert.ToInt32(CleanData.Substring(2, 5)));
                                     break;
                                 case BarcodeFormat.Ean13:
                                     // Keeps the first 12 characters, so a 12-character scan passes
-                                    // through whole and "1234567890123" gives "123456789012".
-                                    FullID = CleanData.Substring(0, 12);
+                                    // through whole and "1234567890123" gives "123456789012". A 7-
+                                    // or 8-character scan, when Settings.barcode maps to Ean13,
+                                    // passes through whole.
+                                    FullID = CleanData.Substring(0, System.Math.Min(12, CleanData.Length));
                                     break;
                                 default:
                                     FullID = string.Format("201800000000");

@@ -44,11 +44,11 @@ namespace Warehouse.Library.BroadcastReceivers
                     }
 
                     // Keeps the first 12 digits and drops the check digit. A 12-digit code stays
-                    // unchanged. Substring needs at least 12 characters, which format guarantees
-                    // for Ean13.
-                    code = code_scanned.Substring(0, 12);
+                    // unchanged, and so does a 7- or 8-digit item code when the configured item
+                    // format is Ean13.
+                    code = code_scanned.Substring(0, Math.Min(12, code_scanned.Length));
                 }
-                else if (barcodeType == BarcodeFormat.Code39)
+                else if (barcodeType != BarcodeFormat.Unknown)
                 {
                     code = code_scanned;
                 }

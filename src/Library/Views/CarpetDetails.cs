@@ -6,25 +6,22 @@ using Android.Widget;
 namespace Warehouse.Library.Views
 {
     /// <summary>
-    /// Adds no members. Each constructor forwards to the matching CarpetFeature constructor and
-    /// then calls Initialize.
+    /// Adds no members. Each constructor forwards to the matching CarpetFeature constructor, which
+    /// calls Initialize.
     /// </summary>
     class CarpetDetails : CarpetFeature
     {
 
         public CarpetDetails(Context context) : base(context)
         {
-            Initialize();
         }
 
         public CarpetDetails(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            Initialize();
         }
 
         public CarpetDetails(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
         {
-            Initialize();
         }
 
     }

@@ -52,8 +52,8 @@ namespace Warehouse.Library.Views
 
             _description = FindViewById<TextView>(Resource.Id.carpet_value);
             _caption = FindViewById<TextView>(Resource.Id.carpet_caption);
-            // ApplyFormat returns early if either TextView is missing. The font size from Settings
-            // is applied afterwards, in sp units.
+            // ApplyFormat returns early if either TextView or the Tag is missing. The font size
+            // from Settings is applied afterwards, in sp units.
             ApplyFormat();
             if (!object.Equals(Description, null))
                 Description.SetTextSize(ComplexUnitType.Sp, Settings.fontsize);
@@ -67,13 +67,14 @@ namespace Warehouse.Library.Views
 
         /// <summary>
         /// Resets the caption and placeholder text for Source. Length, Width and Quantity get
-        /// "0.00", Pieces and Total get "0", and the rest get "--". An unlisted source leaves both
-        /// texts unchanged.
+        /// "0.00", Pieces and Total get "0", and the rest get "--". An unlisted source, or no Tag
+        /// yet, leaves both texts unchanged.
         /// </summary>
         public void ApplyFormat()
         {
             if (object.Equals(Description, null)) return;
             if (object.Equals(Caption, null)) return;
+            if (object.Equals(Tag, null)) return;
 
             switch (Source)
             {
