@@ -57,8 +57,8 @@ namespace Warehouse.Activities
             rv.SetAdapter(da);
 
             refresher = FindViewById<SwipeRefreshLayout>(Resource.Id.refresher);
-            refresher.SetColorSchemeColors(Android.Resource.Color.HoloGreenLight,
-                Android.Resource.Color.HoloBlueLight, Android.Resource.Color.HoloOrangeLight, Android.Resource.Color.HoloRedLight);
+            refresher.SetColorSchemeColors(Resources.GetColor(Android.Resource.Color.HoloGreenLight),
+                Resources.GetColor(Android.Resource.Color.HoloBlueLight), Resources.GetColor(Android.Resource.Color.HoloOrangeLight), Resources.GetColor(Android.Resource.Color.HoloRedLight));
             refresher.SetDistanceToTriggerSync(100);
             refresher.Refreshing = false;
 
@@ -94,8 +94,7 @@ namespace Warehouse.Activities
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            // Item id 9900 is added, but OnOptionsItemSelected does not handle it, so it falls
-            // through to the base class.
+            // Item id 9900 reloads the list as a pull does (OnOptionsItemSelected).
             IMenuItem miRefresh = menu.Add(0, 9900, 0, Resource.String.actitvity_carpet_Refresh);
 
             miRefresh.SetIcon(Resource.Drawable.ic_sync_24dp);
@@ -111,6 +110,11 @@ namespace Warehouse.Activities
                 case Android.Resource.Id.Home:
                     SetResult(Result.Canceled);
                     Finish();
+
+                    return true;
+
+                case 9900:
+                    HandleRefresh(this, System.EventArgs.Empty);
 
                     return true;
             }

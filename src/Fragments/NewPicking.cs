@@ -135,10 +135,12 @@ namespace Warehouse.Fragments
                 {
                     // A Which value of -1 is the dialog's positive button ("Εντάξει"). The
                     // negative button and taps on list items are ignored, so a selection only
-                    // takes effect on confirmation.
+                    // takes effect on confirmation. With no route checked (position -1) the
+                    // route stays as it was.
                     if (args.Which == -1)
                     {
                         int position = ((AlertDialog)s).ListView.CheckedItemPosition;
+                        if (position < 0) return;
                         var selection = dayroutes.ElementAt(position);
                         CurrentRoute = selection.Key;
                         Route.Text = selection.Value;
@@ -362,7 +364,10 @@ namespace Warehouse.Fragments
                     rv.ScrollToPosition(da.items.IndexOf(items));
 
                     // The flags are set before saving so the record passed to InsertOrUpdateCarpet
-                    // already carries the loaded state and checkout time.
+                    // already carries the loaded state and checkout time; a failed save puts the
+                    // old ones back.
+                    bool loaded = items.Loaded;
+                    DateTime checkout = items.CheckOut;
                     items.Loaded = true;
                     items.CheckOut = DateTime.Now;
                     if (Helper.dbHelper.InsertOrUpdateCarpet(items))
@@ -376,6 +381,8 @@ namespace Warehouse.Fragments
                     }
                     else
                     {
+                        items.Loaded = loaded;
+                        items.CheckOut = checkout;
                         Helper.PlaySound(Tone.SupError);
 
                         new AlertDialog.Builder(Activity)
@@ -663,7 +670,7 @@ namespace Warehouse.Fragments
                 b3.SetShowAsAction(ShowAsAction.Always);
             }
 
-            var b2 = menu.Add(0, 9997, 0, Resource.String.EditItem);
+            var b2 = menu.Add(0, 9997, 0, Resource.String.ClearAll);
             b2.SetIcon(Resource.Drawable.ic_clear_all);
             b2.SetShowAsAction(ShowAsAction.Always);
         }

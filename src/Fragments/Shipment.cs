@@ -153,16 +153,15 @@ namespace Warehouse.Fragments
 						this._CurrentTruck = sTRUCK;
 
 						var d2 = GetRouteCarpets();
-						// Only rows whose CheckOut date is on or before Placed stay in the list;
+						// Only rows not checked out since they were placed stay in the list;
 						// the scan handler removes items from it one by one.
-						da.SetData(d2.Where(x => x.CheckOut.Date <= x.Placed).ToList());
+						da.SetData(d2.Where(x => x.CheckOut <= x.Placed).ToList());
 						Day.Text = this.CurrentDate.ToString("dddd dd/MM");
 						Truck.Text = _CurrentTruck;
 						TotalItems.Text = d2.Count().ToString();
-						// The ">=" test counts rows where CheckOut.Date equals Placed both here
-						// and in the visible list above, so an item on that day is listed and also
-						// counted as scanned.
-						ScannedItems.Text = d2.Count(x => x.CheckOut.Date >= x.Placed).ToString();
+						// The scanned rows are the rest: checked out after they were placed, so
+						// no row is both listed above and counted here.
+						ScannedItems.Text = d2.Count(x => x.CheckOut > x.Placed).ToString();
 
 						break;
 				}
@@ -223,9 +222,11 @@ namespace Warehouse.Fragments
 		{
 			da.ClearData();
 			da.NotifyDataSetChanged();
-			// The refresh keeps every row, without the CheckOut/Placed filter, and leaves the two
-			// count labels unchanged.
-			da.SetData(GetRouteCarpets());
+			// The refresh lists and counts the rows as choosing the shipment does.
+			var d2 = GetRouteCarpets();
+			da.SetData(d2.Where(x => x.CheckOut <= x.Placed).ToList());
+			TotalItems.Text = d2.Count().ToString();
+			ScannedItems.Text = d2.Count(x => x.CheckOut > x.Placed).ToString();
 			refresher.Refreshing = false;
 		}
 
@@ -286,6 +287,7 @@ namespace Warehouse.Fragments
 		public void QueryScanResult(Warehouse.Library.Result result)
 		{
 			Int64 i64Code = 0;
+			bool valid;
 
 
 			// A 12-digit scan is used whole, and for 13 digits only the first 12 are kept. Any
@@ -294,16 +296,22 @@ namespace Warehouse.Fragments
 			switch (result.Text.Length)
 			{
 				case 12:
-					// Convert.ToInt64 throws FormatException on non-digit text and
-					// OverflowException past Int64 range; nothing here catches either.
-					i64Code = Convert.ToInt64(result.Text);
+					// Non-digit text, or a number past the Int64 range, does not parse; it is
+					// reported below like the other wrong codes.
+					valid = Int64.TryParse(result.Text, out i64Code);
 					break;
 				case 13:
-					i64Code = Convert.ToInt64(result.Text.Substring(0, 12));
+					valid = Int64.TryParse(result.Text.Substring(0, 12), out i64Code);
 					break;
 				default:
-					i64Code = Convert.ToInt64($"{DateTime.Today.Year.ToString()}{result.Text.PadLeft(8, '0')}");
+					valid = Int64.TryParse($"{DateTime.Today.Year.ToString()}{result.Text.PadLeft(8, '0')}", out i64Code);
 					break;
+			}
+
+			if (!valid)
+			{
+				Helper.ErrorMessage("Ελεγχος κωδικού είδους", string.Format("Ο κωδικός {0} δεν πληρεί τις προϋποθέσεις", result.Text), false);
+				return;
 			}
 
 			da.RemoveItem(i64Code);

@@ -32,6 +32,8 @@ namespace Warehouse.Tests
                 string list = device.Run("drawer 9", "menu 9001", "pull refresher");
                 Assert.Contains("txt_route: Νότια\n        txt_qua: 1", list);
                 Assert.Contains("txt_route: Βόρεια\n        txt_qua: 2", list);
+                Server.Shipment("Δυτικά", DateTime.Today);
+                Assert.Contains("txt_route: Δυτικά\n        txt_qua: 0", device.Run("menu 9900"));
 
                 string loading = device.Run("tap rvs 1");
                 Assert.Contains("shipment_truck: Βόρεια", loading);
@@ -57,10 +59,16 @@ namespace Warehouse.Tests
                 Assert.Equal(1, Loaded(Rows.Carpet(1)));
 
                 Assert.Contains("[speak] Ο κωδικός 100009 δεν υπάρχει", device.Run("scan " + Rows.Carpet(9)));
+                Assert.Contains("[speak] Ο κωδικός AB12 δεν πληρεί τις προϋποθέσεις", device.Run("scan AB12"));
 
                 device.Run("tap btnDelete 0");
                 Assert.Equal(1, Loaded(Rows.Carpet(2)));
                 Assert.Equal(0, Loaded(Rows.Carpet(3)));
+
+                string refreshed = device.Run("pull shipment_refresher");
+                Assert.Contains("textViewData: 3", refreshed);
+                Assert.DoesNotContain("textViewData: 1\n", refreshed);
+                Assert.Contains("shipment_countscanned: 2", refreshed);
             }
         }
 
@@ -103,6 +111,7 @@ namespace Warehouse.Tests
                 Server.Shipment("Νότια", DateTime.Today.AddDays(2), Rows.Carpet(3));
 
                 device.Run("drawer 10", "tap Day", "choose 0", "button positive");
+                Assert.DoesNotContain("[error]", device.Run("tap Route", "button positive"));
                 Assert.Contains("1: Δυτικά", device.Run("tap Route"));
                 string route = device.Run("choose 0", "button positive");
                 Assert.Contains("CarpetCode: " + Rows.Carpet(2), route);
