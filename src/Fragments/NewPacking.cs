@@ -40,7 +40,6 @@ namespace Warehouse.Fragments
 
         private TextView MainServiceCaption;
         private TextView OtherServicesCaption;
-        private MPosControllerLabelPrinter _printer;
         private MposConnectionInformation _connectionInfo;
 
         public NewPacking(int Layout) : base(Layout)

@@ -1014,13 +1014,8 @@ namespace Warehouse.Library.Data
             {
                 await Task.Run(() =>
                 {
-                    // An already closed connection is not reopened just to close it.
-                    if (!object.Equals(_db, null))
-                    {
-                        _db.Close();
-                        _db.Dispose();
-                        _db = null;
-                    }
+                    // Dispose closes the connection, and does not reopen one already closed.
+                    Dispose();
                     _IsConnectionValid = false;
                 }
                  );
