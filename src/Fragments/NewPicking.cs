@@ -131,7 +131,7 @@ namespace Warehouse.Fragments
             try
             {
                 var dayroutes = GetDayRoutes();
-                EventHandler<DialogClickEventArgs> b = delegate (object s, DialogClickEventArgs args)
+                EventHandler<DialogClickEventArgs> choose = delegate (object s, DialogClickEventArgs args)
                 {
                     // A Which value of -1 is the dialog's positive button ("Εντάξει"). The
                     // negative button and taps on list items are ignored, so a selection only
@@ -152,7 +152,7 @@ namespace Warehouse.Fragments
                 int currentroute = dayroutes.Keys.ToList().IndexOf(CurrentRoute);
                 var dialog = new AlertDialog.Builder(Context)
                     .SetTitle(Resource.String.Routes)
-                    .SetPositiveButton("Εντάξει", b)
+                    .SetPositiveButton("Εντάξει", choose)
                     .SetNegativeButton("Ακυρο", delegate { /* ignored */ })
                     .SetSingleChoiceItems(dayroutes.Values.ToArray(), currentroute, delegate { /* ignored */ })
                     .Show();
@@ -169,7 +169,7 @@ namespace Warehouse.Fragments
             {
                 List<string> days = GetNextRoutes().Select(i => i.ToLongDateString()).ToList();
 
-                EventHandler<DialogClickEventArgs> b = delegate (object s, DialogClickEventArgs args)
+                EventHandler<DialogClickEventArgs> choose = delegate (object s, DialogClickEventArgs args)
                 {
                     try
                     {
@@ -203,7 +203,7 @@ namespace Warehouse.Fragments
                 int currentday = days.ToList().IndexOf(dayselected);
                 var dialog = new AlertDialog.Builder(Context)
                     .SetTitle(Resource.String.Days)
-                    .SetPositiveButton("Εντάξει", b)
+                    .SetPositiveButton("Εντάξει", choose)
                     .SetNegativeButton("Ακυρο", delegate { /* ignored */ })
                     .SetSingleChoiceItems(days.ToArray(), currentday, delegate { /* ignored */ })
                     .Show();
@@ -349,8 +349,8 @@ namespace Warehouse.Fragments
                 // A scanned code must parse as a long and match exactly one carpet OID in the
                 // visible list. Zero matches and duplicate matches each get their own message
                 // below.
-                List<ScannedCarpets> modified = da.items.Where(o => o.OID == result).ToList();
-                int count = modified.Count();
+                List<ScannedCarpets> matches = da.items.Where(o => o.OID == result).ToList();
+                int count = matches.Count();
                 if (count == 0)
                 {
                     Helper.PlaySound(Tone.SupError);
@@ -358,22 +358,22 @@ namespace Warehouse.Fragments
                 }
                 else if (count == 1)
                 {
-                    var items = modified[0];
+                    var carpet = matches[0];
                     // Scroll first so the matched row is on screen while the save runs and its
                     // check mark is redrawn.
-                    rv.ScrollToPosition(da.items.IndexOf(items));
+                    rv.ScrollToPosition(da.items.IndexOf(carpet));
 
                     // The flags are set before saving so the record passed to InsertOrUpdateCarpet
                     // already carries the loaded state and checkout time; a failed save puts the
                     // old ones back.
-                    bool loaded = items.Loaded;
-                    DateTime checkout = items.CheckOut;
-                    items.Loaded = true;
-                    items.CheckOut = DateTime.Now;
-                    if (Helper.dbHelper.InsertOrUpdateCarpet(items))
+                    bool loaded = carpet.Loaded;
+                    DateTime checkout = carpet.CheckOut;
+                    carpet.Loaded = true;
+                    carpet.CheckOut = DateTime.Now;
+                    if (Helper.dbHelper.InsertOrUpdateCarpet(carpet))
                     {
                         Helper.PlaySound(Tone.CdmaHighL);
-                        items.Loaded = true;
+                        carpet.Loaded = true;
                         da.NotifyDataSetChanged();
                         // Return early so the shared error dialog at the end is shown only for the
                         // failure cases.
@@ -381,8 +381,8 @@ namespace Warehouse.Fragments
                     }
                     else
                     {
-                        items.Loaded = loaded;
-                        items.CheckOut = checkout;
+                        carpet.Loaded = loaded;
+                        carpet.CheckOut = checkout;
                         Helper.PlaySound(Tone.SupError);
 
                         new AlertDialog.Builder(Activity)
@@ -605,16 +605,16 @@ namespace Warehouse.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
         {
-            var ce = base.OnCreateView(inflater, container, savedInstanceState);
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
 
-            viewPager = ce.FindViewById<ViewPager>(Resource.Id.viewpager);
+            viewPager = view.FindViewById<ViewPager>(Resource.Id.viewpager);
             viewPager.Adapter = new Library.Adapters.CarpetImagesAdapter(Context);
-            ce.FindViewById<TabLayout>(Resource.Id.tabs).SetupWithViewPager(viewPager, true);
+            view.FindViewById<TabLayout>(Resource.Id.tabs).SetupWithViewPager(viewPager, true);
 
-            fab = ce.FindViewById<FloatingActionButton>(Resource.Id.fab);
+            fab = view.FindViewById<FloatingActionButton>(Resource.Id.fab);
             fab.Click += Fab_Click;
 
-            return ce;
+            return view;
         }
 
         private void Fab_Click(object sender, EventArgs e)
@@ -658,21 +658,21 @@ namespace Warehouse.Fragments
             // SQL Server gets find-by-code, and the clear-all entry is always added.
             if (Helper.dbHelper.ConnectionType == Library.ConnectionType.Document)
             {
-                var b1 = menu.Add(0, 9998, 0, Resource.String.EditItem);
-                b1.SetIcon(Resource.Drawable.checklist);
-                b1.SetShowAsAction(ShowAsAction.WithText);
+                var edit = menu.Add(0, 9998, 0, Resource.String.EditItem);
+                edit.SetIcon(Resource.Drawable.checklist);
+                edit.SetShowAsAction(ShowAsAction.WithText);
             }
 
             if (Helper.dbHelper.ConnectionType == Library.ConnectionType.SqlServer)
             {
-                var b3 = menu.Add(0, 10000, 0, Resource.String.FindByCode);
-                b3.SetIcon(Resource.Drawable.ic_search);
-                b3.SetShowAsAction(ShowAsAction.Always);
+                var find = menu.Add(0, 10000, 0, Resource.String.FindByCode);
+                find.SetIcon(Resource.Drawable.ic_search);
+                find.SetShowAsAction(ShowAsAction.Always);
             }
 
-            var b2 = menu.Add(0, 9997, 0, Resource.String.ClearAll);
-            b2.SetIcon(Resource.Drawable.ic_clear_all);
-            b2.SetShowAsAction(ShowAsAction.Always);
+            var clear = menu.Add(0, 9997, 0, Resource.String.ClearAll);
+            clear.SetIcon(Resource.Drawable.ic_clear_all);
+            clear.SetShowAsAction(ShowAsAction.Always);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

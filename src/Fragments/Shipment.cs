@@ -152,16 +152,16 @@ namespace Warehouse.Fragments
 						Guid.TryParse(sCO, out _CurrentID);
 						this._CurrentTruck = sTRUCK;
 
-						var d2 = GetRouteCarpets();
+						var carpets = GetRouteCarpets();
 						// Only rows not checked out since they were placed stay in the list;
 						// the scan handler removes items from it one by one.
-						da.SetData(d2.Where(x => x.CheckOut <= x.Placed).ToList());
+						da.SetData(carpets.Where(x => x.CheckOut <= x.Placed).ToList());
 						Day.Text = this.CurrentDate.ToString("dddd dd/MM");
 						Truck.Text = _CurrentTruck;
-						TotalItems.Text = d2.Count().ToString();
+						TotalItems.Text = carpets.Count().ToString();
 						// The scanned rows are the rest: checked out after they were placed, so
 						// no row is both listed above and counted here.
-						ScannedItems.Text = d2.Count(x => x.CheckOut > x.Placed).ToString();
+						ScannedItems.Text = carpets.Count(x => x.CheckOut > x.Placed).ToString();
 
 						break;
 				}
@@ -182,7 +182,7 @@ namespace Warehouse.Fragments
 
 		private List<Shipments> GetNextRoutes()
 		{
-			var a = new List<Shipments>();
+			var result = new List<Shipments>();
 			try
 			{
 				using (SqlConnection con = new SqlConnection(((Library.Data.SqlServerHelper)Helper.dbHelper).ConnectionString))
@@ -198,11 +198,11 @@ namespace Warehouse.Fragments
 					while (rdr.Read())
 					{
 
-						a.Add(new Shipments() { OID = (Guid)rdr["OID"], Day = (DateTime)rdr["Day"], Route = (Guid)rdr["Route"] });
+						result.Add(new Shipments() { OID = (Guid)rdr["OID"], Day = (DateTime)rdr["Day"], Route = (Guid)rdr["Route"] });
 					}
 					rdr.Close();
 				}
-				return a;
+				return result;
 			}
 			catch (Exception ex)
 			{
@@ -214,7 +214,7 @@ namespace Warehouse.Fragments
 				.SetMessage(ex.Message)
 				.SetPositiveButton(Resource.String.Cancel, (s, ev) => { })
 				.Show();
-				return a;
+				return result;
 			}
 		}
 
@@ -223,16 +223,16 @@ namespace Warehouse.Fragments
 			da.ClearData();
 			da.NotifyDataSetChanged();
 			// The refresh lists and counts the rows as choosing the shipment does.
-			var d2 = GetRouteCarpets();
-			da.SetData(d2.Where(x => x.CheckOut <= x.Placed).ToList());
-			TotalItems.Text = d2.Count().ToString();
-			ScannedItems.Text = d2.Count(x => x.CheckOut > x.Placed).ToString();
+			var carpets = GetRouteCarpets();
+			da.SetData(carpets.Where(x => x.CheckOut <= x.Placed).ToList());
+			TotalItems.Text = carpets.Count().ToString();
+			ScannedItems.Text = carpets.Count(x => x.CheckOut > x.Placed).ToString();
 			refresher.Refreshing = false;
 		}
 
 		private List<ScannedCarpets> GetRouteCarpets()
 		{
-			var a = new List<ScannedCarpets>();
+			var result = new List<ScannedCarpets>();
 			try
 			{
 				SqlDataReader rdr = null;
@@ -266,7 +266,7 @@ namespace Warehouse.Fragments
 								Placed = (DateTime)rdr["Placed"]
 							};
 
-							a.Add(sc);
+							result.Add(sc);
 						}
 						catch (Exception ex)
 						{
@@ -274,12 +274,12 @@ namespace Warehouse.Fragments
 						}
 					}
 				}
-				return a;
+				return result;
 			}
 			catch (SqlException ex)
 			{
 				Helper.ErrorMessage("Αναζήτηση ειδών προς φόρτωση", ex.Message, false);
-				return a;
+				return result;
 			}
 
 		}

@@ -84,10 +84,10 @@ namespace Warehouse.Fragments
                     Activity.RunOnUiThread(() =>
                     {
                         clpb.Hide();
-                        Root fragment = (Root)Activity;
+                        Root root = (Root)Activity;
 
-                        fragment.InitializeMenu(true);
-                        fragment.ListItemClicked(0);
+                        root.InitializeMenu(true);
+                        root.ListItemClicked(0);
                     });
                 }
 

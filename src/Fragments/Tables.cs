@@ -37,7 +37,7 @@ namespace Warehouse.Fragments
         /// Display order of the rows and the keys used to match local table mappings; names are
         /// compared exactly, so each entry must equal a mapped TableName to be refreshed at all.
         /// </summary>
-        string[] s = new string[] { "Collaborators","Seazons","Categories", "Colors", "Sizes", "Shelves", "Services", "Warehouses"};
+        string[] TableNames = new string[] { "Collaborators","Seazons","Categories", "Colors", "Sizes", "Shelves", "Services", "Warehouses"};
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -49,7 +49,7 @@ namespace Warehouse.Fragments
             rv = c.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
             lm = new LinearLayoutManager(Activity);
             rv.SetLayoutManager(lm);
-            Items = s.ToList();
+            Items = TableNames.ToList();
             da = new TablesAdapter(Items);
             da.ItemLongClick += Adapter_ItemLongClick;
 
@@ -97,8 +97,8 @@ namespace Warehouse.Fragments
                             // On failure the host activity is cast to Root, so this fragment
                             // assumes it is hosted by that activity, and the menu is rebuilt with
                             // false.
-                            var local = (Root)Activity;
-                            local.InitializeMenu(false);
+                            var root = (Root)Activity;
+                            root.InitializeMenu(false);
                             progress.Dismiss();
                             var dialog = new AlertDialog.Builder(Activity);
                             dialog
@@ -131,13 +131,13 @@ namespace Warehouse.Fragments
                         // table whose row is scrolled off screen has no view here: its rows are
                         // still copied, and its row count shows them once the row is bound.
                         TextView risk = rv.GetLayoutManager().FindViewByPosition(da.Data.IndexOf(s))?.FindViewById<TextView>(Resource.Id.tv_item_risk_icon);
-                        AndroidX.Core.Widget.ContentLoadingProgressBar img = View.FindViewById<AndroidX.Core.Widget.ContentLoadingProgressBar>(Resource.Id.progressBar);
-                        img.Show();
+                        AndroidX.Core.Widget.ContentLoadingProgressBar progressBar = View.FindViewById<AndroidX.Core.Widget.ContentLoadingProgressBar>(Resource.Id.progressBar);
+                        progressBar.Show();
                         // The table name is put straight into the SQL text; only names from the
                         // fixed array reach this point.
-                        string s1 = string.Format("select * from {0}",s);
+                        string query = string.Format("select * from {0}",s);
 
-                        LocalHelper.db.DeferredQuery(FoundMapping,s1);
+                        LocalHelper.db.DeferredQuery(FoundMapping,query);
                         // Only tables with a case below are copied; names that have a mapping but
                         // no case just show and hide the progress bar.
                         switch (s)
@@ -228,7 +228,7 @@ namespace Warehouse.Fragments
 
                                 break;
                         }
-                        img.Hide();
+                        progressBar.Hide();
                     }
                 }   
                 // Stops the spinner once every table has been processed, including when the

@@ -57,12 +57,12 @@ namespace Warehouse.Fragments
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View c = base.OnCreateView(inflater, container, savedInstanceState);
-            DocuNum = c.FindViewById<CarpetFeature>(Resource.Id.docuInView);
-            Category = c.FindViewById<CarpetFeature>(Resource.Id.cc);
-            Quality = c.FindViewById<CarpetFeature>(Resource.Id.qq);
-            Pieces = c.FindViewById<TextView>(Resource.Id.PiecesCount);
-            Job = c.FindViewById<TextView>(Resource.Id.JobView);
+            View view = base.OnCreateView(inflater, container, savedInstanceState);
+            DocuNum = view.FindViewById<CarpetFeature>(Resource.Id.docuInView);
+            Category = view.FindViewById<CarpetFeature>(Resource.Id.cc);
+            Quality = view.FindViewById<CarpetFeature>(Resource.Id.qq);
+            Pieces = view.FindViewById<TextView>(Resource.Id.PiecesCount);
+            Job = view.FindViewById<TextView>(Resource.Id.JobView);
             // Only category and delivery note are registered as extra features here; Quality is
             // looked up but not added.
             CarpetFeatures.AddRange(new CarpetFeature[] { Category,DocuNum});
@@ -70,7 +70,7 @@ namespace Warehouse.Fragments
             DocuNum.LongClick += DocuNum_LongClick;
             Category.LongClick += Category_LongClick;
             Job.LongClick += Job_LongClick;
-            rv = c.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
+            rv = view.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
             lm = new LinearLayoutManager(Activity);
             rv.SetLayoutManager(lm);
             // Setting the job builds the adapter and loads today's carpets, so it must run after
@@ -78,7 +78,7 @@ namespace Warehouse.Fragments
             // the list.
             CurrentJob = items[0];
             rv.SetAdapter(da);
-            refresher = c.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
+            refresher = view.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
             refresher.SetColorSchemeColors(
                 Resources.GetColor(Resource.Color.accent_material_dark),
                 Resources.GetColor(Resource.Color.colorPrimaryDarkk),
@@ -89,9 +89,9 @@ namespace Warehouse.Fragments
             refresher.Refresh += HandleRefresh;
             this.OnItemFound += TimeStamp_OnItemFound;
             Pieces.Text = Helper.dbHelper.CheckedPieces(CurrentJob.Column).ToString();
-            c.SetBackgroundResource(Resource.Color.gridview_selected_bg_color);
+            view.SetBackgroundResource(Resource.Color.gridview_selected_bg_color);
             Job.Text = CurrentJob.Title;
-            return c;
+            return view;
         }
 
         private void Category_LongClick(object sender, View.LongClickEventArgs e)
@@ -290,13 +290,13 @@ namespace Warehouse.Fragments
         /// </summary>
         static int RowIdx(List<TimeStampsAdapter.TimeStampItem> Table, string ID)
         {
-            int recordToRemoveIndex = -1;
-            var recordToRemove = Table.Where(i => i.Title == ID).FirstOrDefault();
-            if (!object.Equals(recordToRemove, null))
+            int recordIndex = -1;
+            var record = Table.Where(i => i.Title == ID).FirstOrDefault();
+            if (!object.Equals(record, null))
             {
-                recordToRemoveIndex = Table.IndexOf(recordToRemove);
+                recordIndex = Table.IndexOf(record);
             }
-            return recordToRemoveIndex;
+            return recordIndex;
         }
         private void DocuNum_LongClick(object sender, View.LongClickEventArgs e)
         {

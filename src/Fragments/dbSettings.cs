@@ -59,9 +59,9 @@ namespace Warehouse.Fragments
 		{
 			base.OnCreateOptionsMenu(menu, inflater);
 			// Item id 100 must match the case in OnOptionsItemSelected.
-			IMenuItem item1 = menu.Add(0, 100, 0, Resource.String.ConnectToServer);
-			item1.SetShowAsAction(ShowAsAction.Always);
-			item1.SetIcon(Resource.Drawable.ic_db_30);
+			IMenuItem connect = menu.Add(0, 100, 0, Resource.String.ConnectToServer);
+			connect.SetShowAsAction(ShowAsAction.Always);
+			connect.SetIcon(Resource.Drawable.ic_db_30);
 
 		}
 		public override bool OnOptionsItemSelected(IMenuItem item)
@@ -102,13 +102,13 @@ namespace Warehouse.Fragments
 						if (t.IsFaulted)
 						{
 							progress.Dismiss();
-							Android.App.AlertDialog.Builder dialog1 = new Android.App.AlertDialog.Builder(Activity);
-							dialog1.SetNegativeButton("Εντάξει", delegate
+							Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(Activity);
+							builder.SetNegativeButton("Εντάξει", delegate
 							{
 								return;
 							});
 
-							Android.App.AlertDialog message = dialog1.Create();
+							Android.App.AlertDialog message = builder.Create();
 							message.SetTitle("Σύνδεση με βάση δεδομένων");
 							// Assumes the fault wraps an inner exception; the message shown is
 							// that inner one.
@@ -121,9 +121,9 @@ namespace Warehouse.Fragments
 						{
 							Activity.RunOnUiThread(() =>
 							{
-								Root fragment = (Root)Activity;
-								fragment.InitializeMenu(true);
-								fragment.ListItemClicked(0);
+								Root root = (Root)Activity;
+								root.InitializeMenu(true);
+								root.ListItemClicked(0);
 							});
 							progress.Dismiss();
 						}
@@ -138,13 +138,13 @@ namespace Warehouse.Fragments
 							((Root)Activity).InitializeMenu(false);
 							progress.Dismiss();
 							
-							Android.App.AlertDialog.Builder dialog1 = new Android.App.AlertDialog.Builder(Activity);
-							dialog1.SetNegativeButton("Εντάξει", delegate
+							Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(Activity);
+							builder.SetNegativeButton("Εντάξει", delegate
 							{
 								return;
 							});
 
-							Android.App.AlertDialog message = dialog1.Create();
+							Android.App.AlertDialog message = builder.Create();
 							message.SetTitle("Σύνδεση με βάση δεδομένων");
 							message.SetMessage(t.Exception.InnerException.Message);
 							message.Show();
@@ -155,9 +155,9 @@ namespace Warehouse.Fragments
 						{
 							Activity.RunOnUiThread(() =>
 							{
-								Root fragment = (Root)Activity;
-								fragment.InitializeMenu(true);
-								fragment.ListItemClicked(0);
+								Root root = (Root)Activity;
+								root.InitializeMenu(true);
+								root.ListItemClicked(0);
 							});
 							progress.Dismiss();
 						}

@@ -83,7 +83,7 @@ namespace Warehouse.Fragments
 		{
 			// The menu item is consumed only when the new connection settings pass validation;
 			// otherwise false lets the host activity handle it.
-			if ((item.ItemId == 100) && Helper.InNewConnectionValid())
+			if ((item.ItemId == 100) && Helper.IsNewConnectionValid())
 			{
 
 				Activity.RunOnUiThread(() =>
@@ -127,7 +127,7 @@ namespace Warehouse.Fragments
 			}
 		}
 
-		private void ru()
+		private void ShowTables()
 		{
 			// The cast assumes the host is dbSynch; under any other activity it throws
 			// InvalidCastException.

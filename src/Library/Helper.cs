@@ -150,7 +150,7 @@ namespace Warehouse.Library
         /// <summary>
         /// Ελέγχει τις νέες ρυθμίσεις σύνδεσης με τον SQL Server ανοίγοντας μια σύνδεση με αυτές.
         /// </summary>
-        public static bool InNewConnectionValid()
+        public static bool IsNewConnectionValid()
         {
             try
             {

@@ -250,9 +250,9 @@ namespace Warehouse.Fragments.Tempates
                     var value = this.CurrentItem;
                     // Reads the item property whose name equals the field's Source enum name. That
                     // property must exist and be a Guid, otherwise this throws.
-                    var g = (Guid)value.GetType().GetProperties().Where(p => p.Name == item.Source.ToString()).FirstOrDefault().GetValue(value);
+                    var objectID = (Guid)value.GetType().GetProperties().Where(p => p.Name == item.Source.ToString()).FirstOrDefault().GetValue(value);
 
-                    Helper.CarpetFeatureDialog(this.Context, item, _PositiveButtonClicked, g).Show();
+                    Helper.CarpetFeatureDialog(this.Context, item, _PositiveButtonClicked, objectID).Show();
                 }
             }
         }
@@ -269,12 +269,12 @@ namespace Warehouse.Fragments.Tempates
                 // The dialog variable is captured before it is assigned. It is set by Create
                 // below, before any button can be pressed. A non-numeric or empty entry leaves the
                 // dialog open.
-                if (Int64.TryParse(dialog.FindViewById<EditText>(100).Text, out long xc))
+                if (Int64.TryParse(dialog.FindViewById<EditText>(100).Text, out long number))
                 {
                     // Typed entry holds only the item number (1 to 99999, per the filter). The
                     // full code is rebuilt from the current season and partner, so it resolves the
                     // same way as a scanned barcode.
-                    var longcode = GeneralHelper.BuildCode(this.CurrentSeazon, this.CurrentCollaborator, xc);
+                    var longcode = GeneralHelper.BuildCode(this.CurrentSeazon, this.CurrentCollaborator, number);
                     var result = new Result(longcode.ToString(), (BarcodeFormat)Settings.barcode);
 
                     QueryItemCode(result);
@@ -284,17 +284,17 @@ namespace Warehouse.Fragments.Tempates
             builder.SetNegativeButton(Resource.String.button_cancel, (s, z) => { });
             dialog = builder.Create();
 
-            var able = new EditText(dialog.Context)
+            var input = new EditText(dialog.Context)
             {
                 InputType = Android.Text.InputTypes.ClassNumber,
                 Id = 100
             };
-            able.SetFilters(new Android.Text.IInputFilter[]
+            input.SetFilters(new Android.Text.IInputFilter[]
                     {
                             new MinMaxInputFilter(1, 99999)
                     });
 
-            dialog.SetView(able);
+            dialog.SetView(input);
             dialog.Window.SetSoftInputMode(SoftInput.StateVisible);
             dialog.Show();
         }
@@ -346,9 +346,9 @@ namespace Warehouse.Fragments.Tempates
 
         internal void QueryItemCode(Result result)
         {
-            var number = Int64.TryParse(result.Text, out long _longcode);
+            var isNumber = Int64.TryParse(result.Text, out long _longcode);
 
-            if (!number)
+            if (!isNumber)
             {
                 if (Settings.tts_Enabled)
                 {
@@ -370,7 +370,7 @@ namespace Warehouse.Fragments.Tempates
 
                 return;
             }
-            else if (number)
+            else if (isNumber)
             {
                 var _text = _longcode.ToString();
                 var _leng = _text.Length;
@@ -452,18 +452,16 @@ namespace Warehouse.Fragments.Tempates
 
         public virtual void QueryOtherCodes(Result result, DimensionIn Unit = DimensionIn.Centimeters)
         {
-            var a = this.CurrentFeature;
-            var b = a.Source;
-            var c = a.FeatureType;
+            var source = this.CurrentFeature.Source;
             TableObject value = null;
 
-            if (b == ScanItemSource.Collaborator)
+            if (source == ScanItemSource.Collaborator)
             {
                 try
                 {
                     // The raw scanned text is used as the lookup key. A lookup failure is reported
                     // and stops here, so the previous selection is kept.
-                    value = Helper.dbHelper.FindObject(b, result.Text);
+                    value = Helper.dbHelper.FindObject(source, result.Text);
                 }
                 catch (Exception ex)
                 {
@@ -492,11 +490,11 @@ namespace Warehouse.Fragments.Tempates
                     this.CurrentFeature = this.NextFeature();
                 });
             }
-            else if (b == ScanItemSource.Seazon)
+            else if (source == ScanItemSource.Seazon)
             {
                 try
                 {
-                    value = Helper.dbHelper.FindObject(b, result.Text);
+                    value = Helper.dbHelper.FindObject(source, result.Text);
                 }
                 catch (Exception ex)
                 {

@@ -72,7 +72,7 @@ namespace Warehouse.Library.Adapters
 
         public override Java.Lang.Object InstantiateItem(Android.Views.ViewGroup container, int position)
         {
-            var x = new ImageView(context);
+            var image = new ImageView(context);
 
             Android.Net.Uri SourceUrl = Path(position);
 
@@ -88,12 +88,12 @@ namespace Warehouse.Library.Adapters
             Glide.With(context)
                 .Load(SourceUrl)
                   .Apply(requestOptions)
-                .Into(x);
+                .Into(image);
 
             }
 
-            container.JavaCast<ViewPager>().AddView(x);
-            return x;
+            container.JavaCast<ViewPager>().AddView(image);
+            return image;
         }
 
         public override void DestroyItem(Android.Views.ViewGroup container, int position, Java.Lang.Object @object)

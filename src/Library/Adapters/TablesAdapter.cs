@@ -69,7 +69,7 @@ namespace Warehouse.Library.Adapters
     /// The titles are indexed by row position, not by item name, so the order of items must match
     /// this array. More items than eight would throw.
     /// </summary>
-    string[] s = new string[]{"Συνεργάτες",
+    string[] Titles = new string[]{"Συνεργάτες",
                               "Σεζόν",
                               "Κατηγορίες",
                               "Χρώματα",
@@ -115,7 +115,7 @@ namespace Warehouse.Library.Adapters
       var item = items[position];
       var holder = viewHolder as TableAdapterViewHolder;
 
-      holder.Title.Text = s[position];
+      holder.Title.Text = Titles[position];
 
       holder.Records.Text = GetRows(position).ToString();
 

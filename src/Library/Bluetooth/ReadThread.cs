@@ -185,7 +185,7 @@ namespace Warehouse.Library.Bluetooth
             /// The order must match the column positions in CodeIDs: index 0 is Ean8, 1 Ean13, 2
             /// Code128, 3 Code39. For example, a leading "d" or "F" selects Ean13.
             /// </summary>
-            BarcodeFormat[] af = { BarcodeFormat.Ean8, BarcodeFormat.Ean13, BarcodeFormat.Code128, BarcodeFormat.Code39 };
+            BarcodeFormat[] CodeFormats = { BarcodeFormat.Ean8, BarcodeFormat.Ean13, BarcodeFormat.Code128, BarcodeFormat.Code39 };
 
             /// <summary>
             /// The charid row is tried before the dataid row, and each row left to right. "FF" must
@@ -218,7 +218,7 @@ namespace Warehouse.Library.Bluetooth
                     {
                         if (Data.StartsWith(j))
                         {
-                            Format = af[Array.IndexOf(k, j)];
+                            Format = CodeFormats[Array.IndexOf(k, j)];
                             CodeID = j;
                             // The prefix is matched against the raw data, so a leading CR or
                             // asterisk prevents any match.

@@ -109,10 +109,10 @@ namespace Warehouse.Library.BroadcastReceivers
                     }
                     else if (currentFragment.GetType() == typeof(Fragments.TimeStamp))
                     {
-                        Fragments.TimeStamp xx = (Fragments.TimeStamp)currentFragment;
+                        Fragments.TimeStamp timeStamp = (Fragments.TimeStamp)currentFragment;
                         scan = new Result(code, (BarcodeFormat)Settings.barcode);
 
-                        xx.QueryScanResult(scan);
+                        timeStamp.QueryScanResult(scan);
                     }
                 }
             }

@@ -694,7 +694,7 @@ namespace Warehouse.Library.Data
                 case ScanItemSource.Collaborator:
                     // These lookups have no try, so database errors reach the caller. A duplicate
                     // code returns the first match.
-                    o = db.Table<Collaborators>().Where(coo => coo.CODE == Code).FirstOrDefault();
+                    o = db.Table<Collaborators>().Where(collaborator => collaborator.CODE == Code).FirstOrDefault();
                     break;
                 case ScanItemSource.Seazon:
                     o = db.Table<Seazons>().Where(seazon => seazon.CODE == Code).FirstOrDefault();
@@ -751,7 +751,7 @@ namespace Warehouse.Library.Data
         /// <returns></returns>
         public bool InsertOrUpdateCarpet(ScannedCarpets Carpet)
         {
-            bool f = false;
+            bool saved = false;
 
 
             try
@@ -767,16 +767,16 @@ namespace Warehouse.Library.Data
                     // Update matches on the table's primary key. This assumes OID is that key.
                     db.Update(Carpet);
                 }
-                f = true;
+                saved = true;
             }
             catch (Exception)
             {
                 // Any insert or update error is reported only as false.
-                f = false;
+                saved = false;
             }
 
 
-            return f;
+            return saved;
         }
         #endregion
 
