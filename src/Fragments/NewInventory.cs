@@ -254,18 +254,14 @@ namespace Warehouse.Fragments
 
             EventHandler<DialogClickEventArgs> Callback = (s, args) =>
             {
-                CarpetFeature Sender = CurrentFeature;
-
                 AlertDialog Dialog = (AlertDialog)s;
                 int index = Dialog.ListView.CheckedItemPosition;
 
 
-                // This placeholder result is replaced on the next line before it is used.
-                Result result = new Result(" ", BarcodeFormat.Code39);
                 // The chosen row position indexes Helper.dbHelper.Shelves directly, so the
                 // dialog's list must present shelves in that same order; CheckedItemPosition is -1
                 // when nothing is checked.
-                result = new Result(Helper.dbHelper.Shelves[index].CODE, BarcodeFormat.Code39);
+                Result result = new Result(Helper.dbHelper.Shelves[index].CODE, BarcodeFormat.Code39);
                 QueryShelf(result);
 
 
@@ -347,7 +343,6 @@ namespace Warehouse.Fragments
                  // The record is read from the adapter's current data at the clicked position, so
                  // the list must not change between the long press and the confirmation.
                  var Record = da.Data[e.Position];
-                 var CarpetOID = Record.OID;
                  // new Guid() equals Guid.Empty, so the carpet is detached from any shelf, the
                  // same as the clear-location action does.
                  Record.Shelf = new Guid();

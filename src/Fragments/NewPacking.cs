@@ -294,9 +294,8 @@ namespace Warehouse.Fragments
 
         private async Task<MPosControllerDevices> OpenPrinterService(Plugin.BxlMpXamarinSDK.Abstractions.MposConnectionInformation connectionInfo)
         {
-            Root Rt = (Root)this.Activity;
-            // This local hides the field and starts as null, so the reuse check below never
-            // returns early. A new device is created on every print.
+            // This local starts as null, so the reuse check below never returns early. A new
+            // device is created on every print.
             MPosControllerLabelPrinter _printer = null;
 
             if (connectionInfo == null)
@@ -401,7 +400,6 @@ namespace Warehouse.Fragments
                 // one CarpetServiceDialog shows. Otherwise position p picks the wrong service. p
                 // is -1 when nothing is checked, and indexing then throws.
                 Guid ID = Helper.dbHelper.Services.Where(srv => srv.ServiceType.Equals(ServiceType.Border) | srv.OID.Equals(Guid.Empty)).ToList()[p].OID;
-                Result result = new Result(" ", BarcodeFormat.Code39);
 
                 switch (t.Id)
                 {
@@ -482,12 +480,10 @@ namespace Warehouse.Fragments
 
             EventHandler<Android.Content.DialogClickEventArgs> Process = new EventHandler<Android.Content.DialogClickEventArgs>((object s, DialogClickEventArgs args) =>
             {
-                TextView t = (TextView)sender;
                 AlertDialog d = (AlertDialog)s;
                 int p = d.ListView.CheckedItemPosition;
                 // Same position-to-list rule as the border list, filtered to Basic services.
                 Guid ID = Helper.dbHelper.Services.Where(srv => srv.ServiceType.Equals(ServiceType.Basic) | srv.OID.Equals(Guid.Empty)).ToList()[p].OID;
-                Result result = new Result(" ", BarcodeFormat.Code39);
 
                 CurrentItem.MainService = ID;
                 CurrentItem.Packed = DateTime.Now;
@@ -511,7 +507,6 @@ namespace Warehouse.Fragments
                 d.Hide();
             });
 
-            TextView tv = (TextView)sender;
             Guid vl = CurrentItem.MainService;
             Helper.CarpetServiceDialog(this.Context, ServiceType.Basic, Process, vl).Show();
 
@@ -524,12 +519,10 @@ namespace Warehouse.Fragments
 
             EventHandler<Android.Content.DialogClickEventArgs> Process = new EventHandler<Android.Content.DialogClickEventArgs>((object s, DialogClickEventArgs args) =>
             {
-                TextView t = (TextView)sender;
                 AlertDialog d = (AlertDialog)s;
                 int p = d.ListView.CheckedItemPosition;
                 // Same position-to-list rule as the border list, filtered to Extra services.
                 Guid ID = Helper.dbHelper.Services.Where(srv => srv.ServiceType.Equals(ServiceType.Extra) | srv.OID.Equals(Guid.Empty)).ToList()[p].OID;
-                Result result = new Result(" ", BarcodeFormat.Code39);
 
                 CurrentItem.OtherServices = ID;
                 CurrentItem.Packed = DateTime.Now;
@@ -552,7 +545,6 @@ namespace Warehouse.Fragments
                 d.Hide();
             });
 
-            TextView tv = (TextView)sender;
             Guid vl = CurrentItem.OtherServices;
             Helper.CarpetServiceDialog(this.Context, ServiceType.Extra, Process, vl).Show();
 

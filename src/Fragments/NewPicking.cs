@@ -186,7 +186,7 @@ namespace Warehouse.Fragments
                             // from that same string under the current culture. The round trip
                             // drops the time of day, which keeps CurrentDate comparable with the
                             // long-date strings in the list.
-                            CurrentDate = DateTime.Parse(selection.ToString());
+                            CurrentDate = DateTime.Parse(selection);
                             Day.Text = selection;
                         }
                     }
@@ -200,7 +200,7 @@ namespace Warehouse.Fragments
                 // IndexOf(null) then gives -1, so the dialog opens with nothing checked, as it
                 // does on first use while CurrentDate is DateTime.MinValue.
                 var dayselected = days.Where(i => i == CurrentDate.ToLongDateString()).FirstOrDefault();
-                int currentday = days.ToList().IndexOf(dayselected);
+                int currentday = days.IndexOf(dayselected);
                 var dialog = new AlertDialog.Builder(Context)
                     .SetTitle(Resource.String.Days)
                     .SetPositiveButton("Εντάξει", choose)
@@ -439,9 +439,7 @@ namespace Warehouse.Fragments
 
             public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
             {
-                int View_to_Inflate = Resource.Layout.carpets_items_list;
-
-                return new CarpetAdapterViewHolder(LayoutInflater.From(parent.Context).Inflate(View_to_Inflate, parent, false), OnClick, OnLongClick);
+                return new CarpetAdapterViewHolder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.carpets_items_list, parent, false), OnClick, OnLongClick);
             }
 
             public override int ItemCount

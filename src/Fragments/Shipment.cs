@@ -65,8 +65,7 @@ namespace Warehouse.Fragments
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			View view = null;
-			view = inflater.Inflate(Resource.Layout.shipment_display, container, false);
+			View view = inflater.Inflate(Resource.Layout.shipment_display, container, false);
 
 			rv = view.FindViewById<RecyclerView>(Resource.Id.rvRouteCarpets);
 
@@ -115,7 +114,6 @@ namespace Warehouse.Fragments
 		public override void OnResume()
 		{
 			base.OnResume();
-			var e = this.CurrentDate.Equals(null);
 		}
 
 		private void Day_Click(object sender, EventArgs e)

@@ -44,8 +44,7 @@ namespace Warehouse.Fragments
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View c = null;
-            c = inflater.Inflate(Resource.Layout.fragment_tables, container, false);
+            View c = inflater.Inflate(Resource.Layout.fragment_tables, container, false);
             rv = c.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
             lm = new LinearLayoutManager(Activity);
             rv.SetLayoutManager(lm);
@@ -249,10 +248,7 @@ namespace Warehouse.Fragments
             var dialog = new AlertDialog.Builder(Context);
             dialog.SetTitle("Ακύρωση");
             dialog.SetMessage("Θέλετε να καθαρίσετε τον πίνακα ? ");
-            dialog.SetPositiveButton(Resource.String.Confirm, (s, z) =>
-            {
-                var alert = rv.GetLayoutManager().FindViewByPosition(e.Position);
-            });
+            dialog.SetPositiveButton(Resource.String.Confirm, (s, z) => { });
             dialog.SetNegativeButton(Resource.String.cancel, (s, z) =>
             {
                 return;

@@ -112,11 +112,10 @@ namespace Warehouse.Fragments
                 var feat = CurrentFeature;
                 var alert = (AlertDialog)s;
                 int position = alert.ListView.CheckedItemPosition;
-                // Placeholder result; only a category selection replaces it and is processed.
-                Result result = new Result(" ", BarcodeFormat.Code39);
+                // Only a category selection is processed.
                 if (feat.Source == ScanItemSource.Category)
                 {
-                    result = new Result(Helper.dbHelper.Categories[position].CODE, BarcodeFormat.Code39);
+                    Result result = new Result(Helper.dbHelper.Categories[position].CODE, BarcodeFormat.Code39);
                     QueryCategoryResult(result);
                 }
                 alert.Hide();
@@ -265,8 +264,6 @@ namespace Warehouse.Fragments
         {
             EventHandler<DialogClickEventArgs> ev = (s, args) =>
             {
-                // Cast kept from the sender; not used further.
-                var fj = (TextView)sender;
                 var alert = (AlertDialog)s;
                 int position = alert.ListView.CheckedItemPosition;
                 CurrentJob = items[position];
@@ -309,8 +306,7 @@ namespace Warehouse.Fragments
                 // Id 100 is the one given to the input created below, so the lookup finds it.
                 // Non-numeric text leaves the dialog open.
                 string returnStr = (alert.FindViewById<EditText>(100).Text);
-                long long_output;
-                if (!long.TryParse(returnStr, out long_output))
+                if (!long.TryParse(returnStr, out _))
                     return;
                 Result result = new Result(returnStr, (BarcodeFormat)Warehouse.Library.Settings.barcode);
 
@@ -511,7 +507,7 @@ namespace Warehouse.Fragments
                 var res = Helper.dbHelper.FindObject(Warehouse.Library.ScanItemSource.Category, item.Category);
                 if(!Object.Equals(res, null))
                 {
-                    Category.Description.Text = (res.DESCRIPTION).ToString();
+                    Category.Description.Text = res.DESCRIPTION;
                 }
             });
         }

@@ -54,9 +54,7 @@ namespace Warehouse.Fragments.Preferences
         public override View
         OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = base.OnCreateView(inflater, container, savedInstanceState);
-
-            return view;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         /// <summary>
@@ -356,9 +354,7 @@ namespace Warehouse.Fragments.Preferences
         public override View
         OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = base.OnCreateView(inflater, container, savedInstanceState);
-
-            return view;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         /// <summary>
@@ -590,9 +586,7 @@ namespace Warehouse.Fragments.Preferences
         public override View
         OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = base.OnCreateView(inflater, container, savedInstanceState);
-
-            return view;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         /// <summary>

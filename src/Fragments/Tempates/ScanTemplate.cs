@@ -212,7 +212,6 @@ namespace Warehouse.Fragments.Tempates
                 // With nothing checked, OK keeps the selection as it was.
                 if (i < 0)
                     return;
-                var tag = new Result(" ", BarcodeFormat.Code39);
 
                 switch (role.Source)
                 {
@@ -247,10 +246,9 @@ namespace Warehouse.Fragments.Tempates
             {
                 if (!Equals(this.CurrentItem, null))
                 {
-                    var value = this.CurrentItem;
                     // Reads the item property whose name equals the field's Source enum name. That
                     // property must exist and be a Guid, otherwise this throws.
-                    var objectID = (Guid)value.GetType().GetProperties().Where(p => p.Name == item.Source.ToString()).FirstOrDefault().GetValue(value);
+                    var objectID = (Guid)this.CurrentItem.GetType().GetProperties().Where(p => p.Name == item.Source.ToString()).FirstOrDefault().GetValue(this.CurrentItem);
 
                     Helper.CarpetFeatureDialog(this.Context, item, _PositiveButtonClicked, objectID).Show();
                 }
@@ -316,21 +314,19 @@ namespace Warehouse.Fragments.Tempates
                     return;
                 }
 
-                var value = item;
-
-                if (!Equals(Excluded, null) && !Excluded.Contains(this.Seazon.Source) && value.Parts.Seazon != this.CurrentSeazon)
+                if (!Equals(Excluded, null) && !Excluded.Contains(this.Seazon.Source) && item.Parts.Seazon != this.CurrentSeazon)
                 {
-                    this.CurrentSeazon = value.Parts.Seazon;
-                    this.Seazon.Description.Text = Helper.dbHelper.FindObjectDescription(this.Seazon.Source, value.Parts.Seazon);
+                    this.CurrentSeazon = item.Parts.Seazon;
+                    this.Seazon.Description.Text = Helper.dbHelper.FindObjectDescription(this.Seazon.Source, item.Parts.Seazon);
                 }
 
-                if (!Equals(Excluded, null) && !Excluded.Contains(this.Collaborator.Source) && value.Parts.Collaborator != this.CurrentCollaborator)
+                if (!Equals(Excluded, null) && !Excluded.Contains(this.Collaborator.Source) && item.Parts.Collaborator != this.CurrentCollaborator)
                 {
-                    this.CurrentCollaborator = value.Parts.Collaborator;
-                    this.Collaborator.Description.Text = Helper.dbHelper.FindObjectDescription(this.Collaborator.Source, value.Parts.Collaborator);
+                    this.CurrentCollaborator = item.Parts.Collaborator;
+                    this.Collaborator.Description.Text = Helper.dbHelper.FindObjectDescription(this.Collaborator.Source, item.Parts.Collaborator);
                 }
 
-                this.Code.Description.Text = value.Parts.Code.ToString();
+                this.Code.Description.Text = item.Parts.Code.ToString();
             });
         }
 
@@ -372,8 +368,6 @@ namespace Warehouse.Fragments.Tempates
             }
             else if (isNumber)
             {
-                var _text = _longcode.ToString();
-                var _leng = _text.Length;
                 // When the split code is invalid, the causes are checked in order: unknown season
                 // first, then unknown partner, then a generic message. The user hears or sees only
                 // the first cause found.

@@ -70,7 +70,6 @@ namespace Warehouse.Library.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            ScannedCarpets item = items[position];
 
             CheckInAdapterViewHolder vh = viewHolder as CheckInAdapterViewHolder;
 

@@ -134,7 +134,7 @@ namespace Warehouse.Library.Adapters
 
         public Android.Net.Uri Path(int Position)
         {
-            Android.Net.Uri destinationUri = Android.Net.Uri.Parse(string.Format("file://{0}", Files[Position].ToString()));
+            Android.Net.Uri destinationUri = Android.Net.Uri.Parse(string.Format("file://{0}", Files[Position]));
             return destinationUri;
         }
 

@@ -60,11 +60,10 @@ namespace Warehouse.Library.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            ScannedCarpets item = items[position];
             
             DailyAdapterViewHolder vh = viewHolder as DailyAdapterViewHolder;
 
-            (viewHolder as DailyAdapterViewHolder).Title.Text = items[position].OID.ToString();
+            vh.Title.Text = items[position].OID.ToString();
             // An unpacked carpet shows the 1900 default date, because the constructor sets that
             // instead of leaving the date empty.
             vh.Packed.Text = items[position].Packed.ToString ("dd-MM-yy HH:mm");

@@ -72,12 +72,11 @@ namespace Warehouse.Library.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            ScannedCarpets item = items[position];
             
             DocWithItemsAdapterViewHolder vh = viewHolder as DocWithItemsAdapterViewHolder;
 
 
-            (viewHolder as DocWithItemsAdapterViewHolder).OID.Text = items[position].OID.ToString();
+            vh.OID.Text = items[position].OID.ToString();
             // Each lookup searches the whole table for every bind. A missing or empty Guid makes
             // FirstOrDefault return null, and the field is then left empty.
             vh.Shelf.Text = Helper.dbHelper.Shelves.Where(s => s.OID == items[position].Shelf).FirstOrDefault()?.CODE;

@@ -93,7 +93,6 @@ namespace Warehouse.Library.Adapters
                             {
                                 var lw = (s as Android.App.AlertDialog).ListView;
                                 var pos = lw.CheckedItemPosition;
-                                var item = Options[pos];
 
                                 ScannedCarpets ch = dataset[viewHolder.AdapterPosition];
                                 switch (pos)
@@ -101,7 +100,7 @@ namespace Warehouse.Library.Adapters
                                     case 0:
                                         Intent intent = new Intent(context, typeof(ExtraInfos));
 
-                                        intent.PutExtra("OID", (ch.OID.ToString()));
+                                        intent.PutExtra("OID", ch.OID.ToString());
 
                                         ((Activity)context).StartActivityForResult(intent, RC_CHANGE_CARPET);
                                         break;
@@ -167,10 +166,9 @@ namespace Warehouse.Library.Adapters
             }
 
             int i = dataset.IndexOf(d);
-            ScannedCarpets ch = dataset[i];
             // The row leaves the list only when ExportNow returns true; otherwise the carpet stays
             // listed and no success tone plays.
-            if (Helper.dbHelper.ExportNow(ch.OID, ch.Shelf))
+            if (Helper.dbHelper.ExportNow(d.OID, d.Shelf))
             {
                 dataset.RemoveAt(i);
                 NotifyItemRemoved(i);
@@ -188,7 +186,7 @@ namespace Warehouse.Library.Adapters
         {
             SimpleViewHolder holder = (SimpleViewHolder)viewHolder;
 
-            ScannedCarpets c = (ScannedCarpets)dataset[position];
+            ScannedCarpets c = dataset[position];
                  
             // Orange marks a carpet with no size (width times length is zero), no category or no
             // shelf. The single | operator evaluates all three tests, not stopping at the first
@@ -208,14 +206,14 @@ namespace Warehouse.Library.Adapters
             holder.TextViewData.Text = c.OID.ToString().Substring(7, 5).TrimStart('0');
 
             Shelves s = Helper.dbHelper.Shelves.Where(o => o.OID == c.Shelf).FirstOrDefault();
-            holder.TextViewShelf.Text = s == null ? "" : s.CODE.ToString();
+            holder.TextViewShelf.Text = s == null ? "" : s.CODE;
 
             // Length and width are divided by 100 before display, so 250 and 170 show as "2.50 x
             // 1.70" (separators follow the current culture).
             holder.TextViewDimensions.Text = string.Format("{0:n2} x {1:n2}", (c.Length / 100), (c.Width / 100));
 
             Categories cd = Helper.dbHelper.Categories.Where(o => o.OID == c.Category).FirstOrDefault();
-            holder.TextViewCategory.Text = cd == null ? "" : cd.DESCRIPTION.ToString();
+            holder.TextViewCategory.Text = cd == null ? "" : cd.DESCRIPTION;
 
             holder.ItemView.LongClickable = true;
 

@@ -59,13 +59,12 @@ namespace Warehouse.Library.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            Shipments item = items[position];
             
             ShipmentsAdapterViewHolder vh = viewHolder as ShipmentsAdapterViewHolder;
 
-            (viewHolder as ShipmentsAdapterViewHolder).Day.Text = items[position].Day.ToString ("dd/MM/yyyy");
+            vh.Day.Text = items[position].Day.ToString ("dd/MM/yyyy");
             // A null Route would throw here when ToString is called.
-            vh.Description.Text = ((String)items[position].Route).ToString();
+            vh.Description.Text = items[position].Route.ToString();
             vh.Pieces.Text = items[position].Items.ToString ();
         }
 

@@ -112,7 +112,6 @@ namespace Warehouse.Library.Adapters
 
     public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
     {
-      var item = items[position];
       var holder = viewHolder as TableAdapterViewHolder;
 
       holder.Title.Text = Titles[position];

@@ -79,12 +79,11 @@ namespace Warehouse.Library.Adapters
 
       public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
       {
-          var item = items[position] as TimeStampItem;
           var holder = viewHolder as TimeStampsAdapterViewHolder;
 
-          holder.Title.Text = items[position].Title as string;
+          holder.Title.Text = items[position].Title;
           // The caption shows the English stage name; the title shows the Greek label.
-          holder.Caption.Text = items[position].Name as string;
+          holder.Caption.Text = items[position].Name;
       }
 
     public override int ItemCount

@@ -100,7 +100,7 @@ namespace Warehouse.Library.Bluetooth
             Result data = null;
             string Value = value.Replace("\r", "").Replace("\n", "").Replace("*", "");
 
-            if (long.TryParse(Value, out long valid))
+            if (long.TryParse(Value, out _))
             {
                 switch (Value.Length)
                 {
@@ -140,7 +140,7 @@ namespace Warehouse.Library.Bluetooth
             /// </summary>
             CarpetFeature Target(Java.Lang.Object Parent)
             {
-                AndroidX.Fragment.App.Fragment o = (AndroidX.Fragment.App.Fragment)((Root)Parent).mCurrentFragment;
+                AndroidX.Fragment.App.Fragment o = ((Root)Parent).mCurrentFragment;
 
                 if (o.GetType().BaseType == typeof(ScanTemplate))
                     return ((ScanTemplate)o).CurrentFeature;
@@ -156,7 +156,7 @@ namespace Warehouse.Library.Bluetooth
             /// </summary>
             Guid Seazon(Java.Lang.Object Parent)
             {
-                AndroidX.Fragment.App.Fragment o = (AndroidX.Fragment.App.Fragment)((Root)Parent).mCurrentFragment;
+                AndroidX.Fragment.App.Fragment o = ((Root)Parent).mCurrentFragment;
 
                 if (o.GetType().BaseType == typeof(ScanTemplate))
                     return ((ScanTemplate)o).CurrentSeazon;
@@ -168,7 +168,7 @@ namespace Warehouse.Library.Bluetooth
             }
             Guid Collaborator(Java.Lang.Object Parent)
             {
-                AndroidX.Fragment.App.Fragment o = (AndroidX.Fragment.App.Fragment)((Root)Parent).mCurrentFragment;
+                AndroidX.Fragment.App.Fragment o = ((Root)Parent).mCurrentFragment;
 
                 if (o.GetType().BaseType == typeof(ScanTemplate))
                     return ((ScanTemplate)o).CurrentCollaborator;
@@ -275,7 +275,7 @@ namespace Warehouse.Library.Bluetooth
                                     long seq = 0;
                                     // seq stays 0 unless the cleaned data parses as an int. Only
                                     // its first five digits are used, so "123456" gives 12345.
-                                    if (int.TryParse(Data.Replace("\r", "").Replace("\n", "").Replace("*", ""), out int Barcodes))
+                                    if (int.TryParse(Data.Replace("\r", "").Replace("\n", "").Replace("*", ""), out _))
                                         seq = (CleanData.Length <= 5) ? Convert.ToInt64(CleanData) : Convert.ToInt64(CleanData.Substring(0, 5));
 
                                     FullID = GeneralHelper.BuildCode(seaz, coll, seq).ToString();

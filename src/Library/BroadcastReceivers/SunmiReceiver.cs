@@ -32,9 +32,8 @@ namespace Warehouse.Library.BroadcastReceivers
 
                 if ( barcodeType == BarcodeFormat.Ean13)
                 {
-                    long scanneed = 0;
                     // EAN-13 values must be numeric before the check digit is removed.
-                    if ( !long.TryParse(code_scanned, out scanneed))
+                    if ( !long.TryParse(code_scanned, out _))
                     {
                         String error_title = "Αναζήτηση είδους";
                         String error_msg = String.Format("Ο κωδικός είδους πρέπει να είναι αριθμός ! {0}", code_scanned);

@@ -145,7 +145,7 @@ namespace Warehouse.Library.Data
                     // A season CODE that does not parse as a short leaves the season part at 0.
                     if (short.TryParse(stoSeazons.CODE, out ssp))
                     {
-                        ss = (short)ssp;
+                        ss = ssp;
                     }
                 }
             }

@@ -149,7 +149,7 @@ namespace Warehouse.Library.Data.Tables
                         result = (Length / 100).ToString("0.00");
                         break;
                     case DimensionIn.Milimeters:
-                        result = (Length / (decimal)1000).ToString("0.00");
+                        result = (Length / 1000).ToString("0.00");
                         break;
                     default:
                         result = Length.ToString("0.00");
@@ -178,7 +178,7 @@ namespace Warehouse.Library.Data.Tables
                         result = (Width / 100).ToString("0.00");
                         break;
                     case DimensionIn.Milimeters:
-                        result = (Width / (decimal)1000).ToString("0.00");
+                        result = (Width / 1000).ToString("0.00");
                         break;
                     default:
                         result = Width.ToString("0.00");
