@@ -92,13 +92,13 @@ namespace Warehouse.Library
 
         /// <summary>
         /// The persisted key is "DimensionIn", not the property name. Renaming the key would make
-        /// stored values fall back to the default of 2.
+        /// stored values fall back to the default, Centimeters.
         /// </summary>
         public static int UnitType
         {
             get
             {
-                return Convert.ToInt32(prefs.GetString("DimensionIn", 2.ToString()));
+                return Convert.ToInt32(prefs.GetString("DimensionIn", ((int)DimensionIn.Centimeters).ToString()));
             }
             set
             {
@@ -109,17 +109,17 @@ namespace Warehouse.Library
 
 
         /// <summary>
-        /// Stored as a string, default 1. ReadThread casts this number to BarcodeFormat for
+        /// Stored as a string, default Ean8. ReadThread casts this number to BarcodeFormat for
         /// unprefixed scans of 7 or 8 characters, so it must hold a valid BarcodeFormat value.
         /// </summary>
         public static int barcode
         {
-            get { return Convert.ToInt32(prefs.GetString("barcode", 1.ToString())); }
+            get { return Convert.ToInt32(prefs.GetString("barcode", ((int)BarcodeFormat.Ean8).ToString())); }
             set { prefs.Edit().PutString("barcode", value.ToString()).Commit(); }
         }
         public static int shipment
         {
-            get { return Convert.ToInt32(prefs.GetString("shipment", 0.ToString())); }
+            get { return Convert.ToInt32(prefs.GetString("shipment", ((int)Shipment.Customer).ToString())); }
             set { prefs.Edit().PutString("shipment", value.ToString()).Commit(); }
         }
 

@@ -482,8 +482,8 @@ namespace Warehouse.Fragments.Preferences
                 // 1, 2 and 4 as Bluetooth, TCP and USB.
                 var type = (Plugin.BxlMpXamarinSDK.Abstractions.MPosInterfaceType)Library.Settings.PrinterInterfaceType;
 
-                // Result blocks the UI thread until the device search finishes; 0 means success.
-                if (lookup.refreshDeivcesList((int)type, 5).Result == 0)
+                // Result blocks the UI thread until the device search finishes.
+                if (lookup.refreshDeivcesList((int)type, 5).Result == (int)Plugin.BxlMpXamarinSDK.Abstractions.MPosResult.Success)
                 {
                     deviceList = lookup.getDeviceList((int)type);
 

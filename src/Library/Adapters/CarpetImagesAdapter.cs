@@ -62,12 +62,12 @@ namespace Warehouse.Library.Adapters
         }
 
         /// <summary>
-        /// -2 is PagerAdapter.POSITION_NONE, so every page is rebuilt on NotifyDataSetChanged. This
-        /// lets the pager reflect added or removed files.
+        /// PositionNone rebuilds every page on NotifyDataSetChanged. This lets the pager reflect
+        /// added or removed files.
         /// </summary>
         public override int GetItemPosition(Java.Lang.Object @object)
         {
-            return -2;
+            return PositionNone;
         }
 
         public override Java.Lang.Object InstantiateItem(Android.Views.ViewGroup container, int position)

@@ -100,7 +100,7 @@ namespace Warehouse.Library.Adapters
                                     case 0:
                                         Intent intent = new Intent(context, typeof(ExtraInfos));
 
-                                        intent.PutExtra("OID", ch.OID.ToString());
+                                        intent.PutExtra(ExtraInfos.EXTRA_NAME, ch.OID.ToString());
 
                                         ((Activity)context).StartActivityForResult(intent, RC_CHANGE_CARPET);
                                         break;
