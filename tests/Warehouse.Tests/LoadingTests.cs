@@ -5,8 +5,7 @@ using Xunit;
 namespace Warehouse.Tests
 {
     /// <summary>
-    /// The jobs only the server feeds: shipments, loading, carpet details, picking and labels
-    /// (issue "On line: loading trucks, shipments, carpet details, picking routes, label printing").
+    /// The jobs only the server feeds: shipments, loading, carpet details, picking and labels.
     /// </summary>
     public class LoadingTests
     {

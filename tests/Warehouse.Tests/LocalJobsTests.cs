@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Warehouse.Tests
 {
-    /// <summary>The scanning jobs on the local database, run from the drawer (issue "Local scanning jobs").</summary>
+    /// <summary>The scanning jobs on the local database, run from the drawer.</summary>
     public class LocalJobsTests
     {
         static ScannedCarpets Carpet(int number, DateTime packed) =>

@@ -10,7 +10,7 @@ namespace Warehouse.Tests
 {
     /// <summary>
     /// Working on line against the SQL Server replacement, and the synchronisation of the local
-    /// database (issue "On line: SQL Server replacement, SqlServerHelper, synchronisation").
+    /// database.
     /// </summary>
     public class OnlineTests
     {

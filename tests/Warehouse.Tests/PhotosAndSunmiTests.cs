@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Warehouse.Tests
 {
-    /// <summary>Photos, the Sunmi scanner's broadcasts and the pending screen (issue "Photos, Sunmi scanner broadcasts, pending screen").</summary>
+    /// <summary>Photos, the Sunmi scanner's broadcasts and the pending screen.</summary>
     public class PhotosAndSunmiTests
     {
         static string[] Pictures(Device device, long carpet)

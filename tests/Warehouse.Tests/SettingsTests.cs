@@ -7,7 +7,7 @@ using Settings = Warehouse.Library.Settings;
 
 namespace Warehouse.Tests
 {
-    /// <summary>The settings screens, opened from the drawer (issue "Settings screens").</summary>
+    /// <summary>The settings screens, opened from the drawer.</summary>
     public class SettingsTests
     {
         [Fact]

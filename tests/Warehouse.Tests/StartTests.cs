@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Warehouse.Tests
 {
-    /// <summary>Start-up and the scanner path (issue "Build, start and scan").</summary>
+    /// <summary>Start-up and the scanner path.</summary>
     public class StartTests
     {
         [Fact]

@@ -66,7 +66,7 @@ namespace Warehouse.Fragments.Tempates
             Length.LongClick += DimensionItem_LongClick;
             Width.LongClick += DimensionItem_LongClick;
             #endregion
-            // The features are registered in tab order; NextFeature presumably follows
+            // The features are registered in tab order, the order in which NextFeature walks
             // CarpetFeatures.
             CarpetFeatures.AddRange(new CarpetFeature[] {Categorie, Quality, Color, Size, Length, Width, Shelf});
             return view;
