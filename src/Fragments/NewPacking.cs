@@ -447,30 +447,30 @@ namespace Warehouse.Fragments
             // Preselects the item's current value for the pressed side. Guid.Empty is the "no
             // service" entry in the list.
             TextView tv = (TextView)sender;
-            Guid vl = System.Guid.Empty;
+            Guid current = System.Guid.Empty;
             switch (tv.Id)
             {
                 case Resource.Id.New_Packing_TopBorderTitle:
-                    vl = CurrentItem.TopBorderService;
+                    current = CurrentItem.TopBorderService;
                     break;
 
                 case Resource.Id.New_Packing_BottomBorderTitle:
-                    vl = CurrentItem.BottomBorderService;
+                    current = CurrentItem.BottomBorderService;
                     break;
 
                 case Resource.Id.New_Packing_LeftBorderTitle:
-                    vl = CurrentItem.LeftBorderService;
+                    current = CurrentItem.LeftBorderService;
                     break;
 
                 case Resource.Id.New_Packing_RightBorderTitle:
-                    vl = CurrentItem.RightBorderService;
+                    current = CurrentItem.RightBorderService;
                     break;
 
                 default:
                     break;
             }
 
-            Helper.CarpetServiceDialog(this.Context, ServiceType.Border, Process, vl).Show();
+            Helper.CarpetServiceDialog(this.Context, ServiceType.Border, Process, current).Show();
         }
 
         private void MainServiceCaption_LongClick(object sender, View.LongClickEventArgs e)
@@ -507,8 +507,8 @@ namespace Warehouse.Fragments
                 d.Hide();
             });
 
-            Guid vl = CurrentItem.MainService;
-            Helper.CarpetServiceDialog(this.Context, ServiceType.Basic, Process, vl).Show();
+            Guid current = CurrentItem.MainService;
+            Helper.CarpetServiceDialog(this.Context, ServiceType.Basic, Process, current).Show();
 
         }
 
@@ -545,8 +545,8 @@ namespace Warehouse.Fragments
                 d.Hide();
             });
 
-            Guid vl = CurrentItem.OtherServices;
-            Helper.CarpetServiceDialog(this.Context, ServiceType.Extra, Process, vl).Show();
+            Guid current = CurrentItem.OtherServices;
+            Helper.CarpetServiceDialog(this.Context, ServiceType.Extra, Process, current).Show();
 
         }
 

@@ -44,8 +44,8 @@ namespace Warehouse.Fragments
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View c = inflater.Inflate(Resource.Layout.fragment_tables, container, false);
-            rv = c.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
+            View view = inflater.Inflate(Resource.Layout.fragment_tables, container, false);
+            rv = view.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
             lm = new LinearLayoutManager(Activity);
             rv.SetLayoutManager(lm);
             Items = TableNames.ToList();
@@ -53,7 +53,7 @@ namespace Warehouse.Fragments
             da.ItemLongClick += Adapter_ItemLongClick;
 
             rv.SetAdapter(da);
-            refresher = c.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
+            refresher = view.FindViewById<SwipeRefreshLayout>(Resource.Id.Refresher);
             refresher.SetColorSchemeColors(
                 Resources.GetColor(Android.Resource.Color.HoloBlueLight),
                 Resources.GetColor(Android.Resource.Color.HoloGreenLight),
@@ -65,7 +65,7 @@ namespace Warehouse.Fragments
             refresher.Refresh += HandleRefresh;
            
    
-            return c;
+            return view;
         }
         /// <summary>
         /// Pull-to-refresh handler: ensures the remote connection is open, then for every listed

@@ -111,10 +111,10 @@ namespace Warehouse.Fragments
 					else if (Activity.GetType() == typeof(dbSynch))
 					{
 						dbSynch p = (dbSynch)Activity;
-						Tables dbo = new Tables();
+						Tables tables = new Tables();
 						p.SupportFragmentManager.BeginTransaction()
 										.SetCustomAnimations(Resource.Animation.abc_grow_fade_in_from_bottom, Resource.Animation.abc_shrink_fade_out_from_bottom, Resource.Animation.popup_enter, Resource.Animation.popup_exit)
-										.Replace(Resource.Id.flContainer, dbo, "Options")
+										.Replace(Resource.Id.flContainer, tables, "Options")
 										.Commit();
 
 					}
@@ -132,10 +132,10 @@ namespace Warehouse.Fragments
 			// The cast assumes the host is dbSynch; under any other activity it throws
 			// InvalidCastException.
 			dbSynch p = (dbSynch)Activity;
-			Tables dbo = new Tables();
+			Tables tables = new Tables();
 			p.SupportFragmentManager.BeginTransaction()
 							.SetCustomAnimations(Resource.Animation.abc_grow_fade_in_from_bottom, Resource.Animation.abc_shrink_fade_out_from_bottom, Resource.Animation.popup_enter, Resource.Animation.popup_exit)
-							.Replace(Resource.Id.flContainer, dbo, "Options")
+							.Replace(Resource.Id.flContainer, tables, "Options")
 							.Commit();
 		}
 	}

@@ -337,10 +337,10 @@ namespace Warehouse.Fragments.Preferences
                 var pref = (ListPreference)FindPreference("BarCodeDevice");
                 // Device names are used as both the label and the stored value, so two paired
                 // devices with the same name cannot be told apart.
-                var groups = Helper.BluetoothAdapter.BondedDevices.Cast<BluetoothDevice>().Select((i) => i.Name).ToArray();
+                var names = Helper.BluetoothAdapter.BondedDevices.Cast<BluetoothDevice>().Select((i) => i.Name).ToArray();
 
-                pref.SetEntries(groups);
-                pref.SetEntryValues(groups);
+                pref.SetEntries(names);
+                pref.SetEntryValues(names);
             }
         }
 

@@ -334,28 +334,28 @@ namespace Warehouse.Fragments.Tempates
         }
         public void ShowError(Library.ScanItemSource itemSource)
         {
-            string t = "Σφάλμα" ;
+            string message = "Σφάλμα" ;
             switch (itemSource)
             {
                 case ScanItemSource.Category:
-                    t = "Δεν βρέθηκε η κατηγορία";
+                    message = "Δεν βρέθηκε η κατηγορία";
                     break;
                 case ScanItemSource.Quality:
-                    t = "Δεν βρέθηκε η ποιότητα";
+                    message = "Δεν βρέθηκε η ποιότητα";
                     break;
                 case ScanItemSource.Color:
-                    t = "Δεν βρέθηκε το χρώμα";
+                    message = "Δεν βρέθηκε το χρώμα";
                     break;
                 case ScanItemSource.Size:
-                    t = "Δεν βρέθηκε το μέγεθος";
+                    message = "Δεν βρέθηκε το μέγεθος";
                     break;
                 case ScanItemSource.Shelf:
-                    t = "Δεν βρέθηκε η Θέση";
+                    message = "Δεν βρέθηκε η Θέση";
                     break;
                 default:
                     break;
             }
-            Library.Helper.ErrorMessage("Αναζήτηση είδους", t, false);
+            Library.Helper.ErrorMessage("Αναζήτηση είδους", message, false);
 
         }
         /// <summary>

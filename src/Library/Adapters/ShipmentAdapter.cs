@@ -94,13 +94,13 @@ namespace Warehouse.Library.Adapters
                                 var lw = (s as Android.App.AlertDialog).ListView;
                                 var pos = lw.CheckedItemPosition;
 
-                                ScannedCarpets ch = dataset[viewHolder.AdapterPosition];
+                                ScannedCarpets carpet = dataset[viewHolder.AdapterPosition];
                                 switch (pos)
                                 {
                                     case 0:
                                         Intent intent = new Intent(context, typeof(ExtraInfos));
 
-                                        intent.PutExtra(ExtraInfos.EXTRA_NAME, ch.OID.ToString());
+                                        intent.PutExtra(ExtraInfos.EXTRA_NAME, carpet.OID.ToString());
 
                                         ((Activity)context).StartActivityForResult(intent, RC_CHANGE_CARPET);
                                         break;
@@ -126,8 +126,8 @@ namespace Warehouse.Library.Adapters
                 // AdapterPosition is read at click time, so the row's current index is used after
                 // earlier removals. It is kept, as it is no longer valid once the row is removed.
                 int position = viewHolder.AdapterPosition;
-                ScannedCarpets ch = dataset[position];
-                if (Helper.dbHelper.ExportNow(ch.OID, ch.Shelf))
+                ScannedCarpets carpet = dataset[position];
+                if (Helper.dbHelper.ExportNow(carpet.OID, carpet.Shelf))
                 {
                     // The swipe layout is dropped from the manager's open set before the row is
                     // removed, so a recycled view does not reopen.
@@ -154,8 +154,8 @@ namespace Warehouse.Library.Adapters
             }
 
             //Now also check if this carpet has been already scanned so 
-            ScannedCarpets d = dataset.Where(o => o.OID == System.Convert.ToInt64(OID.ToString().Substring(0, 12))).FirstOrDefault();
-            if (Equals(d, null))
+            ScannedCarpets carpet = dataset.Where(o => o.OID == System.Convert.ToInt64(OID.ToString().Substring(0, 12))).FirstOrDefault();
+            if (Equals(carpet, null))
             {
                 Helper.PlaySound(Tone.SupError);
 
@@ -165,10 +165,10 @@ namespace Warehouse.Library.Adapters
                 return;
             }
 
-            int i = dataset.IndexOf(d);
+            int i = dataset.IndexOf(carpet);
             // The row leaves the list only when ExportNow returns true; otherwise the carpet stays
             // listed and no success tone plays.
-            if (Helper.dbHelper.ExportNow(d.OID, d.Shelf))
+            if (Helper.dbHelper.ExportNow(carpet.OID, carpet.Shelf))
             {
                 dataset.RemoveAt(i);
                 NotifyItemRemoved(i);

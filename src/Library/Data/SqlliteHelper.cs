@@ -127,8 +127,8 @@ namespace Warehouse.Library.Data
                         // When opening fails, the user gets a sound and a dialog on the current
                         // activity's UI thread, and the error goes on to the caller.
                         var notification = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
-                        var r = RingtoneManager.GetRingtone(Android.App.Application.Context, notification);
-                        r.Play();
+                        var ringtone = RingtoneManager.GetRingtone(Android.App.Application.Context, notification);
+                        ringtone.Play();
 
                         var activity = Xamarin.Essentials.Platform.CurrentActivity;
                         activity.RunOnUiThread(() =>
