@@ -240,8 +240,8 @@ namespace Warehouse.Fragments
         }
 
         /// <summary>
-        /// Long press asks for confirmation to clear a table; confirming only looks up the row view
-        /// for the pressed position.
+        /// Long press asks for confirmation to clear a table; confirming does nothing and only closes
+        /// the dialog.
         /// </summary>
         void Adapter_ItemLongClick(object sender, TableAdapterClickEventArgs e)
         {

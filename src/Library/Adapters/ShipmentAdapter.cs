@@ -93,6 +93,7 @@ namespace Warehouse.Library.Adapters
                             {
                                 var lw = (s as Android.App.AlertDialog).ListView;
                                 var pos = lw.CheckedItemPosition;
+                                var item = Options[pos];
 
                                 ScannedCarpets carpet = dataset[viewHolder.AdapterPosition];
                                 switch (pos)
